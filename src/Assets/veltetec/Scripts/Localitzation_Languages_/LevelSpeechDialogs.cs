@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class LevelSpeechDialogs{
+	//dialog Text
+	public LoadDialogs gameDialogs = new LoadDialogs();
+}

@@ -1,0 +1,312 @@
+using UnityEngine;
+
+public class EnemyManta : BaseEnemy
+{                  
+	public Transform ShootingPoint;
+    public MuzzleFlash muzzleFlash1;
+    public MuzzleFlash muzzleFlash2;
+    public Transform ShootingPoint2;
+    public Transform turretGun1;
+    public Transform turretGun2;
+    public bool rotateTurretToPlayer = false;
+    public Animation explosionAnimation;
+    public GameObject bodyMesh;
+    public Renderer turret1RenderMesh;
+    public Renderer turret2RenderMesh;
+    public _typeExplosion explosionType = _typeExplosion.ExplosionSprites;
+    public float timeToDisableExplosion = 0.8f;
+    public GameObject[] hitpointsBody;
+
+    private Movements movements;
+    private Health healthEnemy;
+    private bool hasBeenHit = false;
+    public float turretRotationSpeed = 50f;
+    public float animationExplosionSpeed = 0.55f;
+    public Color colorhits = new Color();
+    public float hitTime = 0.1f;
+
+	#region Inherited Members
+
+    public override void Awake()
+    {
+        base.Awake();
+        this.movements = this.GetComponent<Movements>();
+        this.healthEnemy = this.GetComponent<Health>();
+        this.movements.EvntShootProcess += this.ShootProcess;
+        this.movements.EvntPathCompleted += this.PathCompleted;
+        this.movements.EvntChangeAnimationIdle += ChangeAnimationToIdle;
+        this.movements.EvntChangeAnimationWalk += ChangeAnimationToWalk;
+    }
+
+    public override void Start()
+    {
+        base.Start();
+        this.healthEnemy.setDelegateNoHealth(EnemyIsDead);
+        this.explosionAnimation["Take 001"].speed = this.animationExplosionSpeed;
+        NGUITools.SetActive(this.explosionAnimation.gameObject, false);
+    }
+
+    void OnDestroy()
+    {
+        this.movements.EvntShootProcess -= this.ShootProcess;
+        this.movements.EvntPathCompleted -= this.PathCompleted;
+        this.movements.EvntChangeAnimationIdle -= ChangeAnimationToIdle;
+        this.movements.EvntChangeAnimationWalk -= ChangeAnimationToWalk;
+        this.healthEnemy.setDelegateNoHealth(null);
+        this.muzzleFlash1 = null;
+        this.muzzleFlash2 = null;
+        this.healthEnemy = null;
+        this.turretGun1 = null;
+        this.turretGun2 = null;
+        this.explosionAnimation = null;
+    }
+
+    public override void RestartEnemy()
+    {
+        base.RestartEnemy();
+
+		this.isAlive = false;
+		this.wasKilled = false;
+		if (this.healthEnemy != null)
+		{
+			this.healthEnemy.RestoreHealth();
+		}
+        this.RestoreEnemyForNextWave();
+    }
+
+	public override void RemoveDeadEnemy()
+	{
+        base.RemoveDeadEnemy();
+        this.healthEnemy.RestoreHealth();
+	}
+
+    #endregion
+
+    public void EnemyIsDead()
+    {
+		this.isAlive = false;
+        this.shadowEnemiesScript.DisableShadow(true);
+        this.renderMesh.localPosition = new Vector3(3000f, -3500f, -3000f);
+        this.primaryShoot.DisableShoot();
+        this.EnableDeathEffect();
+        this.PlayExplosionAnimation();
+        
+        TimerManager.StartTimer(this.restoreEnemyTimeForNextWave, this.RemoveThisDeadEnemy);
+    }
+
+    private void RemoveThisDeadEnemy()
+    {
+        this.EnemyDead();
+    }
+
+    private void RestoreEnemyForNextWave()
+    {
+        this.movements.ResetValues();
+        this.wasKilled = false;
+        this.isAlive = false;
+        this.hasBeenHit = false;
+        this.renderMesh.localPosition = Vector3.zero;
+    }
+
+    private void RemoveHealth(int _valueHit)
+    {
+        if (this.healthEnemy != null)
+        {
+            this.healthEnemy.RemoveHealth(_valueHit);
+        }
+    }
+
+    public override void EnableHitEffect(int _valueHit)
+    {
+		if (this.isAlive && this.movements.currentWaypoint >= 1)
+        {
+			if (!hasBeenHit)
+			{
+				this.hasBeenHit = true;
+				this.turret1RenderMesh.material.SetColor("_Color", this.colorhits);
+				this.turret2RenderMesh.material.SetColor("_Color", this.colorhits);
+                this.bodyMesh.renderer.material.SetColor("_Color", this.colorhits);
+				
+                TimerManager.StartTimer(this.hitTime, this.ResetHitColorBody);
+			    SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
+			}
+
+			this.RemoveHealth(_valueHit);
+        }
+    }
+
+    public override void EnableHitEffect(int _valueHit, Vector3 theHitPoint, _BulletTypes bulletType)
+    {
+        if (this.isAlive)
+        {
+            this.RemoveHealth(_valueHit);
+
+            if (this.healthEnemy.GetHealth() <= 0)
+            {
+                SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
+            }
+            else
+            {
+                if (bulletType == _BulletTypes._missileBullet)
+                {
+                    SoundManager.instance.PlaySound(SoundsGame.instance.soundExplosionPlayerMissile);
+                    ExplosionsManager.instance.EnableExplosion(this.explosionType, this.timeToDisableExplosion, this.tr.position, this.movements.assignedPathWP.GetNextWaypointByID(this.movements.currentWaypoint).position, this.movements.initialSpeed, true);
+                }
+
+                if (!this.hasBeenHit)
+                {
+                    this.hasBeenHit = true;
+                    this.turret1RenderMesh.material.SetColor("_Color", this.colorhits);
+                    this.turret2RenderMesh.material.SetColor("_Color", this.colorhits);
+                    this.bodyMesh.renderer.material.SetColor("_Color", this.colorhits);
+
+                    TimerManager.StartTimer(this.hitTime, this.ResetHitColorBody);
+                    SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
+                }
+            }
+        }
+    }
+
+	private void ResetHitColorBody()
+    {
+		this.turret1RenderMesh.material.SetColor("_Color", Color.white);
+		this.turret2RenderMesh.material.SetColor("_Color", Color.white);
+        this.bodyMesh.renderer.material.SetColor("_Color", Color.white);
+        this.hasBeenHit = false;
+    }
+
+    private void EnableDeathEffect()
+    {
+        ExplosionsManager.instance.EnableExplosion(this.explosionType, this.timeToDisableExplosion, this.tr.position, this.movements.assignedPathWP.GetNextWaypointByID(this.movements.currentWaypoint).position, this.movements.initialSpeed, true);
+        SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyDead);
+    }
+
+    private void PlayExplosionAnimation()
+    {
+        this.explosionAnimation.gameObject.SetActive(true);
+        this.explosionAnimation.Play();
+    }
+
+    public override void ShootProcess()
+    {
+        this.primaryShoot.SetShootValues(ShootingPoint, ShootingPoint2 ,this.movements.movementSpeed);
+        this.primaryShoot.ShootProcess();
+    }
+
+    public override void HandleE_EvntPrimaryShootFired()
+    {
+        if (maxQualitySettings && muzzleFlash1 != null && muzzleFlash2 != null)
+        {
+            muzzleFlash1.ActiveMuzzleFlash();
+            muzzleFlash2.ActiveMuzzleFlash();
+        }
+
+        SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyShoot1);
+    }
+
+    public override void HandleE_EvntPrimaryShootCompleted()
+    {
+    }
+
+    public override void UpdateEnemy()
+	{
+        base.UpdateEnemy();
+
+		if (this.isAlive && !this.gameInPause)
+		{
+			this.movements.UpdateMovements(this.tr.position, this.tr, this.renderMesh);
+			
+			if (this.CheckCollisionWithPlayer(this.thePlayer.GetPlayerPosition(), this.tr.position, 1f))
+			{
+				this.thePlayer.EnableHitEffect(this.damageOnCollision);
+			}
+
+			if (this.rotateTurretToPlayer)
+			{
+				Vector3 targetPos = new Vector3(this.thePlayer.transform.position.x, this.turretGun1.position.y, this.thePlayer.transform.position.z);
+			    this.turretGun1.LookAt(targetPos);
+			    Vector3 targetPos2 = new Vector3(this.thePlayer.transform.position.x, this.turretGun2.position.y, this.thePlayer.transform.position.z);
+			    this.turretGun2.LookAt(targetPos2);
+
+                Vector3 targetPoint = this.thePlayer.transform.position - this.turretGun1.position;
+                this.rotateShootingPoint1 = Quaternion.LookRotation(targetPoint);
+                targetPoint = this.thePlayer.transform.position - this.turretGun2.position;
+                this.rotateShootingPoint2 = Quaternion.LookRotation(targetPoint);
+
+                this.ShootingPoint.rotation = this.rotateShootingPoint1;
+		        this.ShootingPoint2.rotation = this.rotateShootingPoint2;
+			}
+		}
+	}
+
+    private Quaternion rotateShootingPoint1 = Quaternion.identity;
+    private Quaternion rotateShootingPoint2 = Quaternion.identity;
+
+    public override int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
+    {
+        if (this.isAlive)
+        {
+            bulletPos.y = 0f;
+
+            Vector3 diffFromHit;
+
+            for (int i = 0; i < this.hitpointsBody.Length; i++)
+            {
+                Vector3 hitPointPos = new Vector3(this.hitpointsBody[i].transform.position.x - (this.thePlayer.GetPlayerPosition().y - this.hitpointsBody[i].transform.position.y), 0f, this.hitpointsBody[i].transform.position.z);
+                diffFromHit = bulletPos - hitPointPos;
+
+                if (diffFromHit.sqrMagnitude < this.sqrDetectionRadius)
+                {
+                    this.EnableHitEffect(hitValue, bulletPos, bulletType);
+                    return 1;
+                }
+            }
+        }
+
+        return 0;
+    }
+
+    public override void PathCompleted(bool destroyAtendpath)
+    {
+        base.PathCompleted(destroyAtendpath);
+
+        this.RestoreEnemyForNextWave();
+    }
+
+	public override void ActivateEnemy()
+	{
+        this.RestoreEnemyForNextWave();
+		base.ActivateEnemy();
+
+		if (this.healthEnemy != null)
+		{
+			this.healthEnemy.RestoreHealth();
+		}
+
+        this.tr.position = this.movements.assignedPathWP.GetWaypointByID(0).position;
+
+		int nextWaypoint = 0;
+
+        if (this.movements.wayPointCount > 1)
+			nextWaypoint = 1;
+		
+        Vector3 targetPoint = this.movements.assignedPathWP.GetWaypointByID(nextWaypoint).position - this.tr.position;
+        Quaternion targetRot = Quaternion.LookRotation(targetPoint);
+		this.tr.rotation = targetRot;
+		
+		nextWaypoint = 0;
+        this.movements.ResetValues();
+        this.movements.movementDirection = this.tr.position - this.movements.assignedPathWP.GetWaypointByID(nextWaypoint).position;
+	}
+
+    public override void AssignPath(WaypointsManager newPath)
+    {
+        this.AssignPath(newPath, this.waveID);
+    }
+
+    public override void AssignPath(WaypointsManager newPath, int waveValue)
+    {
+        base.AssignPath(newPath, waveValue);
+		this.movements.SetMovementValues(newPath, this.renderMesh.localRotation);
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class HoleID : MonoBehaviour {
+
+    public int tileID;
+}
