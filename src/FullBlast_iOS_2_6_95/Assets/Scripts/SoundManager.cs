@@ -38,7 +38,7 @@ public class SoundManager:MonoBehaviour
 	/// <summary>
     /// Prepare a sound: add it in the active sounds list
     /// </summary>
-	public void LoadSound(AudioClip clip, float volume, bool repeat)
+	public void LoadSound(AudioClip clip, float volume, bool repeat = false)
 	{
 		if(soundsActive)
 		{

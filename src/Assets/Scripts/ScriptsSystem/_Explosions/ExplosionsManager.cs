@@ -67,7 +67,7 @@ public class ExplosionsManager
 	/// <param name="directionPosition">Direction position.</param>
 	/// <param name="newSpeed">New speed.</param>
 	/// <param name="followTheDirection">If set to <c>true</c> follow the direction.</param>
-	public void EnableExplosion(_typeExplosion explosionType, float explosionTime, Vector3 newPosition, Vector3 directionPosition, float newSpeed, bool followTheDirection)
+	public void EnableExplosion(_typeExplosion explosionType, float explosionTime, Vector3 newPosition, Vector3 directionPosition, float newSpeed, bool followTheDirection = false)
 	{
 		for (int i = 0; i < explosionsList.Count; i++) 
 		{

@@ -1,0 +1,199 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Text;
+using UnityEngine;
+
+/// <summary>
+/// The start's commands, one a line (# starts a comment):
+///   wait S                  runs S seconds of game time
+///   click NAME              an NGUI click on the active object named NAME, then one frame
+///   set NAME VALUE          gives a toggle (on/off), slider (number) or popup list (item) a value, then one frame
+///   key KEY / hold KEY / release KEY   a key pressed for one frame, held, or let go (Unity key names: a, escape...)
+///   touch X Y / drag X Y / lift        one finger put down, moved to or lifted from pixel X, Y
+///   show                    prints the screen
+///   quit                    ends the run
+/// </summary>
+public class Script
+{
+	/// <summary>The UI is laid out for this many units around the UI root (NGUI's 960x640 layout).</summary>
+	const float HalfWidth = 480.0f, HalfHeight = 320.0f;
+
+	readonly TextWriter output;
+	bool quit;
+
+	public Script(TextWriter output)
+	{
+		this.output = output;
+	}
+
+	public bool Finished
+	{
+		get { return quit || Engine.QuitRequested; }
+	}
+
+	public void Execute(string line)
+	{
+		line = line.Trim();
+		if (line.Length == 0 || line.StartsWith("#"))
+		{
+			return;
+		}
+		output.WriteLine("> " + line);
+		string[] parts = line.Split(new[] { ' ' }, 2);
+		string arg = parts.Length > 1 ? parts[1].Trim() : "";
+		switch (parts[0])
+		{
+		case "wait":
+			Engine.Run(float.Parse(arg, CultureInfo.InvariantCulture));
+			break;
+		case "click":
+			GameObject go = Find(arg);
+			if (go != null)
+			{
+				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				Engine.Step();
+			}
+			break;
+		case "set":
+			Set(arg);
+			break;
+		case "key":
+			Engine.PressKey(Key(arg));
+			Engine.Step();
+			break;
+		case "hold":
+			Engine.HoldKey(Key(arg));
+			Engine.Step();
+			break;
+		case "release":
+			Engine.ReleaseKey(Key(arg));
+			Engine.Step();
+			break;
+		case "touch":
+		case "drag":
+			string[] xy = arg.Split(' ');
+			Engine.Touch(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+			Engine.Step();
+			break;
+		case "lift":
+			Engine.Lift();
+			Engine.Step();
+			break;
+		case "show":
+			Show();
+			break;
+		case "quit":
+			quit = true;
+			break;
+		default:
+			output.WriteLine("unknown command: " + parts[0]);
+			break;
+		}
+	}
+
+	GameObject Find(string name)
+	{
+		GameObject go = GameObject.Find(name);
+		if (go == null)
+		{
+			output.WriteLine("no active object named " + name);
+		}
+		return go;
+	}
+
+	static KeyCode Key(string name)
+	{
+		return name.Length == 1 ? (KeyCode)char.ToLowerInvariant(name[0]) : (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
+	}
+
+	void Set(string arg)
+	{
+		string[] parts = arg.Split(new[] { ' ' }, 2);
+		GameObject go = Find(parts[0]);
+		if (go == null || parts.Length < 2)
+		{
+			return;
+		}
+		bool on = parts[1] == "on" || parts[1] == "true";
+		if (go.GetComponent<UIToggle>() != null)
+		{
+			go.GetComponent<UIToggle>().value = on;
+		}
+		else if (go.GetComponent<UIToggle2Objects>() != null)
+		{
+			go.GetComponent<UIToggle2Objects>().value = on;
+		}
+		else if (go.GetComponent<UISlider>() != null)
+		{
+			go.GetComponent<UISlider>().value = float.Parse(parts[1], CultureInfo.InvariantCulture);
+		}
+		else if (go.GetComponent<UIPopupList>() != null)
+		{
+			go.GetComponent<UIPopupList>().value = parts[1];
+		}
+		else
+		{
+			output.WriteLine(parts[0] + " takes no value");
+			return;
+		}
+		Engine.Step();
+	}
+
+	/// <summary>The scene, each visible label and sprite, and the player's lives, health and score.</summary>
+	public void Show()
+	{
+		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "== {0} at {1:0.00}s", Engine.LoadedScene, Time.time));
+		foreach (UIWidget w in UnityEngine.Object.FindObjectsOfType<UIWidget>())
+		{
+			if (!Visible(w))
+			{
+				continue;
+			}
+			UILabel label = w as UILabel;
+			UISprite sprite = w as UISprite;
+			if (label != null && !string.IsNullOrEmpty(label.text))
+			{
+				output.WriteLine("  " + w.transform.parent.name + "/" + w.name + ": \"" + label.text.Replace("\n", " / ") + "\"");
+			}
+			else if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
+			{
+				output.WriteLine("  " + w.transform.parent.name + "/" + w.name + " [" + sprite.spriteName + "]");
+			}
+		}
+		PlayerManager player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+		GameUI ui = UnityEngine.Object.FindObjectOfType<GameUI>();
+		if (player != null && ui != null)
+		{
+			StringBuilder score = new StringBuilder();
+			foreach (UISprite digit in new[] { ui.score7, ui.score6, ui.score5, ui.score4, ui.score3, ui.score2, ui.score1 })
+			{
+				score.Append(digit.spriteName);
+			}
+			output.WriteLine(string.Format("  player: lives {0}, health {1}, score {2}", player.lives, player.GetComponent<Health>().GetHealth(), score));
+		}
+	}
+
+	/// <summary>Enabled, not transparent (nor its panels), and inside the UI root's screen area.</summary>
+	static bool Visible(UIWidget w)
+	{
+		if (!w.enabled || w.alpha <= 0.0f)
+		{
+			return false;
+		}
+		Vector3 offset = Vector3.zero;
+		for (Transform t = w.transform; t != null; t = t.parent)
+		{
+			UIPanel panel = t.GetComponent<UIPanel>();
+			if (panel != null && (!panel.enabled || panel.alpha <= 0.0f))
+			{
+				return false;
+			}
+			if (t.parent != null)
+			{
+				offset += t.localPosition;
+			}
+		}
+		return Mathf.Abs(offset.x) <= HalfWidth && Mathf.Abs(offset.y) <= HalfHeight;
+	}
+}

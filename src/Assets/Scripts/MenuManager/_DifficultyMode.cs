@@ -1,0 +1,7 @@
+// game difficulty chosen in the options menu
+public enum _DifficultyMode
+{
+	Easy,
+	Normal,
+	Hard
+}

@@ -1,0 +1,6 @@
+// direction of an audio fade
+public enum Fade
+{
+	In,
+	Out
+}
