@@ -42,7 +42,7 @@ public static class Build
 		parent = parent ?? c.transform;
 		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
 		{
-			if (f.IsDefined(typeof(HideInInspector), true) || f.IsNotSerialized || (only.Length > 0 && Array.IndexOf(only, f.Name) < 0))
+			if (f.IsDefined(typeof(HideInInspector), true) || f.IsDefined(typeof(NonSerializedAttribute), true) || (only.Length > 0 && Array.IndexOf(only, f.Name) < 0))
 			{
 				continue;
 			}

@@ -9,6 +9,18 @@ public static class Game
 {
 	public static void Boot()
 	{
+		// a new run starts as a new process would: the last run's objects end and the game's statics are cleared
+		foreach (GameObject go in Engine.AllSceneObjects())
+		{
+			if (go != null && go.transform.parent == null)
+			{
+				UnityEngine.Object.DestroyImmediate(go);
+			}
+		}
+		if (ExplosionsManager.instance != null)
+		{
+			ExplosionsManager.instance.DestroyManager();
+		}
 		Engine.Reset();
 		PlayGameServices.Reset();
 		Prime31.TwitterAndroid.Reset();

@@ -9,7 +9,7 @@ using UnityEngine;
 ///   wait S                  runs S seconds of game time
 ///   click NAME              an NGUI click on the active object named NAME, then one frame
 ///   set NAME VALUE          gives a toggle (on/off), slider (number) or popup list (item) a value, then one frame
-///   key KEY / hold KEY / release KEY   a key pressed for one frame, held, or let go (Unity key names: a, escape...)
+///   key KEY / hold KEY / release KEY   a key pressed for one frame (and let go the next), held, or let go (a, escape...)
 ///   touch X Y / drag X Y / lift        one finger put down, moved to or lifted from pixel X, Y
 ///   show                    prints the screen
 ///   quit                    ends the run
@@ -60,6 +60,7 @@ public class Script
 			break;
 		case "key":
 			Engine.PressKey(Key(arg));
+			Engine.Step();
 			Engine.Step();
 			break;
 		case "hold":
@@ -140,26 +141,47 @@ public class Script
 		Engine.Step();
 	}
 
-	/// <summary>The scene, each visible label and sprite, and the player's lives, health and score.</summary>
+	/// <summary>The scene, each visible label, sprite, toggle and slider, the sounds playing, and the player's lives, health and score.</summary>
 	public void Show()
 	{
 		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "== {0} at {1:0.00}s", Engine.LoadedScene, Time.time));
-		foreach (UIWidget w in UnityEngine.Object.FindObjectsOfType<UIWidget>())
+		foreach (MonoBehaviour w in UnityEngine.Object.FindObjectsOfType<MonoBehaviour>())
 		{
 			if (!Visible(w))
 			{
 				continue;
 			}
+			string name = "  " + w.transform.parent.name + "/" + w.name;
 			UILabel label = w as UILabel;
 			UISprite sprite = w as UISprite;
 			if (label != null && !string.IsNullOrEmpty(label.text))
 			{
-				output.WriteLine("  " + w.transform.parent.name + "/" + w.name + ": \"" + label.text.Replace("\n", " / ") + "\"");
+				output.WriteLine(name + ": \"" + label.text.Replace("\n", " / ") + "\"");
 			}
 			else if (sprite != null && !string.IsNullOrEmpty(sprite.spriteName))
 			{
-				output.WriteLine("  " + w.transform.parent.name + "/" + w.name + " [" + sprite.spriteName + "]");
+				output.WriteLine(name + " [" + sprite.spriteName + "]");
 			}
+			else if (w is UIToggle)
+			{
+				output.WriteLine(name + (((UIToggle)w).value ? " (on)" : " (off)"));
+			}
+			else if (w is UISlider)
+			{
+				output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} ({1:0.##})", name, ((UISlider)w).value));
+			}
+		}
+		StringBuilder sounds = new StringBuilder();
+		foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+		{
+			if (source.isPlaying)
+			{
+				sounds.Append(" " + source.clip.name);
+			}
+		}
+		if (sounds.Length > 0)
+		{
+			output.WriteLine("  playing:" + sounds);
 		}
 		PlayerManager player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
 		GameUI ui = UnityEngine.Object.FindObjectOfType<GameUI>();
@@ -175,9 +197,9 @@ public class Script
 	}
 
 	/// <summary>Enabled, not transparent (nor its panels), and inside the UI root's screen area.</summary>
-	static bool Visible(UIWidget w)
+	static bool Visible(MonoBehaviour w)
 	{
-		if (!w.enabled || w.alpha <= 0.0f)
+		if (!w.enabled || (w is UIWidget && ((UIWidget)w).alpha <= 0.0f) || w.transform.parent == null)
 		{
 			return false;
 		}

@@ -14,24 +14,15 @@ public static class SaveData
 	/// </summary>
 	public static void Save(object obj, string fileName)
 	{
-		string path = Path.Combine(Application.persistentDataPath, fileName);
-		try
+		XmlSerializer serializer = new XmlSerializer(obj.GetType());
+		using (FileStream stream = new FileStream(Path.Combine(Application.persistentDataPath, fileName), FileMode.Create))
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
-			XmlSerializer serializer = new XmlSerializer(obj.GetType());
-			using (FileStream stream = new FileStream(path, FileMode.Create))
-			{
-				serializer.Serialize(stream, obj);
-			}
-		}
-		catch (Exception e)
-		{
-			Debug.LogError("Could not save " + path + ": " + e.Message);
+			serializer.Serialize(stream, obj);
 		}
 	}
 
 	/// <summary>
-	/// Load an object of type t from fileName; null when there is no file or it can't be read.
+	/// Load an object of type t from fileName; null when there is no file.
 	/// </summary>
 	public static object Load(string fileName, Type t)
 	{
@@ -40,18 +31,10 @@ public static class SaveData
 		{
 			return null;
 		}
-		try
+		XmlSerializer serializer = new XmlSerializer(t);
+		using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
 		{
-			XmlSerializer serializer = new XmlSerializer(t);
-			using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
-			{
-				return serializer.Deserialize(stream);
-			}
-		}
-		catch (Exception e)
-		{
-			Debug.Log("Could not read " + path + ": " + e.Message);
-			return null;
+			return serializer.Deserialize(stream);
 		}
 	}
 }
