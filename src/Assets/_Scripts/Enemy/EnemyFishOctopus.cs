@@ -57,6 +57,17 @@ public class EnemyFishOctopus : BaseEnemy
 
     private void OnDestroy()
     {
+        if (RootGameManager.instance)
+        {
+            RootGameManager.instance.E_EventGamePaused -= SetGamePaused;
+        }
+
+        if (primaryShoot)
+        {
+            primaryShoot.E_EvntPrimaryShootFired -= HandleE_EvntPrimaryShootFired;
+            primaryShoot.E_EvntPrimaryShootCompleted -= HandleE_EvntPrimaryShootCompleted;
+        }
+
         if (healthEnemy != null)
         {
             healthEnemy.setDelegateNoHealth(null);
