@@ -12,6 +12,7 @@ public static partial class Prefabs
 		Explosion("ExplosionSpritesNoText", _typeExplosion.ExplosionSpritesNoText);
 		Explosion("ExplosionAcidWithText", _typeExplosion.ParticlesAcidWithText);
 		Explosion("ExplosionAcid", _typeExplosion.ParticlesAcid);
+		RegisterGame();
 	}
 
 	/// <summary>Builds a prefab: make(root) fills the root object, which is then registered under path.</summary>

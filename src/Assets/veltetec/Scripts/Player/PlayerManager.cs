@@ -638,8 +638,6 @@ public class PlayerManager : MonoBehaviour {
 			currentMissilePower = 0;
 			currentSecondaryWeaponPower = 0;
 			typeOfWeapon = _BulletTypes._machineGun;
-			if(E_EvntPlayerIsDead != null)
-				E_EvntPlayerIsDead();
 			childMesh.localPosition = Vector3.zero;
 			health.RestoreHealth();
 			tr.position = initPosition;
@@ -648,6 +646,8 @@ public class PlayerManager : MonoBehaviour {
 			nextShotMissile = 0;
 			RestoreShootingSpeed();
 			isDead = false;
+			if(E_EvntPlayerIsDead != null)
+				E_EvntPlayerIsDead();
 			explosionAnimation.gameObject.SetActive(false);
 			explosionAnimation.Stop();
 		}else{
