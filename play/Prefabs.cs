@@ -13,6 +13,9 @@ public static partial class Prefabs
 		Explosion("ExplosionAcidWithText", _typeExplosion.ParticlesAcidWithText);
 		Explosion("ExplosionAcid", _typeExplosion.ParticlesAcid);
 		RegisterGame();
+		RegisterLevels3to4();
+		RegisterLevels5to8();
+		RegisterLevels9to12();
 	}
 
 	/// <summary>Builds a prefab: make(root) fills the root object, which is then registered under path.</summary>

@@ -141,7 +141,8 @@ public class Script
 		Engine.Step();
 	}
 
-	/// <summary>The scene, each visible label, sprite, toggle and slider, the sounds playing, and the player's lives, health and score.</summary>
+	/// <summary>The scene, each visible label, sprite, toggle and slider, the sounds playing, the player's lives,
+	/// health and score, and the ships and items on screen with their pixel positions.</summary>
 	public void Show()
 	{
 		output.WriteLine(string.Format(CultureInfo.InvariantCulture, "== {0} at {1:0.00}s", Engine.LoadedScene, Time.time));
@@ -193,6 +194,22 @@ public class Script
 				score.Append(digit.spriteName);
 			}
 			output.WriteLine(string.Format("  player: lives {0}, health {1}, score {2}", player.lives, player.GetComponent<Health>().GetHealth(), score));
+		}
+		StringBuilder seen = new StringBuilder();
+		if (Camera.main != null)
+		{
+			foreach (Component c in UnityEngine.Object.FindObjectsOfType<Component>())
+			{
+				Vector3 p = Camera.main.WorldToViewportPoint(c.transform.position);
+				if ((c is Health || c is ItemBonus) && p.z > 0 && p.x >= 0 && p.x <= 1 && p.y >= 0 && p.y <= 1)
+				{
+					seen.Append(string.Format(CultureInfo.InvariantCulture, " {0} ({1:0},{2:0})", c.name, p.x * Screen.width, p.y * Screen.height));
+				}
+			}
+		}
+		if (seen.Length > 0)
+		{
+			output.WriteLine("  on screen:" + seen);
 		}
 	}
 
