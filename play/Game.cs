@@ -9,8 +9,10 @@ public static class Game
 {
 	public static void Boot()
 	{
-		// a new run starts as a new process would: the last run's objects end and the game's statics are cleared
-		foreach (GameObject go in Engine.AllSceneObjects())
+		// a new run starts as a new process would: the last run's objects end, last made first, and the game's statics are cleared
+		GameObject[] all = Engine.AllSceneObjects();
+		System.Array.Reverse(all);
+		foreach (GameObject go in all)
 		{
 			if (go != null && go.transform.parent == null)
 			{
