@@ -81,6 +81,8 @@ public static class GameScene
 		{
 			waves.pathList.Add(new PathWaveData { PathWaypoints = p.Make(paths.transform), pathID = waves.pathList.Count + 1 });
 		}
+		Prefabs.Scene5to8(gameplay.rainParticlesEffect, paths.transform);
+		Prefabs.Scene9to12(gameplay.snowParticlesEffect);
 
 		foreach (GameObject go in new[] { sounds, pivot, player.gameObject, levelGO, paths, touchPlane, items, bomb, uiRoot, managers })
 		{

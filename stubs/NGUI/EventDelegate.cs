@@ -6,12 +6,13 @@ using UnityEngine;
 
 /// <summary>A parameterless callback: a delegate, or a method named on a MonoBehaviour (found by
 /// reflection, private methods too, as a scene's inspector wiring would name it).</summary>
+[Serializable]
 public class EventDelegate
 {
 	public delegate void Callback();
 
-	MonoBehaviour mTarget;
-	string mMethodName;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 	Callback mCallback;
 
 	public EventDelegate(Callback call) { mCallback = call; }

@@ -54,8 +54,9 @@ namespace UnityEngine
 			get { for (var t = transform; t != null; t = t.parentTr) { var rb = t.go.GetComponent<Rigidbody>(); if (rb != null) return rb; } return null; }
 		}
 
-		/// <summary>World-space axis-aligned box around the collider.</summary>
-		public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+		/// <summary>World-space axis-aligned box around the collider; empty while it or its object is disabled, as in Unity.</summary>
+		public Bounds bounds => enabled && gameObject.activeInHierarchy ? WorldBounds : new Bounds();
+		internal virtual Bounds WorldBounds => new Bounds(transform.position, Vector3.zero);
 
 		// ray in world space; distance to the first hit or -1
 		internal virtual float Cast(Ray ray, out Vector3 normal) { normal = Vector3.zero; return -1f; }
@@ -66,7 +67,7 @@ namespace UnityEngine
 		public Vector3 center;
 		public Vector3 size = Vector3.one;
 
-		public override Bounds bounds
+		internal override Bounds WorldBounds
 		{
 			get
 			{
@@ -111,7 +112,7 @@ namespace UnityEngine
 		public float radius = 0.5f;
 
 		internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
-		public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (WorldRadius * 2f));
+		internal override Bounds WorldBounds => new Bounds(transform.TransformPoint(center), Vector3.one * (WorldRadius * 2f));
 
 		internal override float Cast(Ray ray, out Vector3 normal)
 		{

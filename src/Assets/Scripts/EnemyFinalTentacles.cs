@@ -193,6 +193,9 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 		if (animationBigTentacle!=null){
 			wasKilled=true;
 			DelegateSendScoreEnemyDead();
+			if (E_EvntTentacleFinalDead!=null){
+				E_EvntTentacleFinalDead(this);
+			}
 			EnableDeathEffect();
 			SetDeadEnemy();
 			isAlive=false;

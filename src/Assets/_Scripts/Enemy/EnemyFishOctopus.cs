@@ -254,11 +254,19 @@ public class EnemyFishOctopus : BaseEnemy
     #endregion
 
     #region PRIVATE METHODS
+    // killed by the player: no manager listens to the fish, so its score goes through the ground enemies' score event
     private void EnemyIsDead()
     {
         EnableDeathEffect();
 
         EnemyDead();
+
+        GroundEnemyManager groundEnemyManager = FindObjectOfType<GroundEnemyManager>();
+
+        if (groundEnemyManager != null && groundEnemyManager.E_EvntSentEnemyDead != null)
+        {
+            groundEnemyManager.E_EvntSentEnemyDead(scoreEnemy);
+        }
     }
 
     private void EnableDeathEffect()
