@@ -88,6 +88,14 @@ public class GameRulesTests : Harness
 		}
 	}
 
+	[Fact]
+	public void AMegaBombAfterTheLastWaveIsLaunchedStillLetsTheBossCome()
+	{
+		Boot(ToLevelList.Concat(new[] { "click ButtonOptions", "wait 1", "set sliderDifficulty 0", "click ButtonCloseOptions", "wait 1",
+			"click Level1", "wait 10", "click ButtonSkipDialog", "click ButtonSkipDialog", "click ButtonSkipDialog", "wait 40", "click ButtonMegaBomb" }).ToArray());
+		Assert.Contains("Big contact ahead!", PlayUntil("Big contact ahead!"));
+	}
+
 	/// <summary>Hits the player until it loses a life (a hit counts once it is out of the intro and its last hit flash).</summary>
 	void LoseALife(PlayerManager player)
 	{

@@ -22,23 +22,6 @@ public class GameTests : Harness
 		return Level1With(new string[0], after);
 	}
 
-	/// <summary>Plays on a second at a time, tapping through the dialogs as a player would, until the
-	/// screen or the log shows text (at most a few minutes); gives back what was printed.</summary>
-	string PlayUntil(string text)
-	{
-		string output = "";
-		for (int i = 0; i < 180 && !output.Contains(text); i++)
-		{
-			string second = Play("wait 1", "show");
-			output += second;
-			if (second.Contains("descriptionSpeechLabel"))
-			{
-				output += Play("click ButtonSkipDialog");
-			}
-		}
-		return output;
-	}
-
 	static PlayerManager Player
 	{
 		get { return Object.FindObjectOfType<PlayerManager>(); }

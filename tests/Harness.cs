@@ -54,6 +54,23 @@ public abstract class Harness : IDisposable
 		return output.ToString();
 	}
 
+	/// <summary>Plays on a second at a time, tapping through the dialogs as a player would, until the
+	/// screen or the log shows text (at most a few minutes); gives back what was printed.</summary>
+	protected string PlayUntil(string text)
+	{
+		string output = "";
+		for (int i = 0; i < 180 && !output.Contains(text); i++)
+		{
+			string second = Play("wait 1", "show");
+			output += second;
+			if (second.Contains("descriptionSpeechLabel"))
+			{
+				output += Play("click ButtonSkipDialog");
+			}
+		}
+		return output;
+	}
+
 	/// <summary>The commands that open the level list once the menu is up.</summary>
 	protected static readonly string[] ToLevelList = { "wait 2", "click ButtonStart", "wait 1" };
 }

@@ -648,7 +648,7 @@ public class WaveManager : MonoBehaviour {
             return;
         }
         // we check if the wave is ready to be launched
-        if(wavesObj.waveDataList[currentActiveWaveID].waveReadyForLaunch == true)
+        if(currentActiveWaveID < wavesObj.waveDataList.size && wavesObj.waveDataList[currentActiveWaveID].waveReadyForLaunch == true)
         {
             // we check if this is an event
             if (wavesObj.waveDataList[currentActiveWaveID].IsEventWave)
