@@ -27,7 +27,6 @@ namespace UnityEngine
 		public Camera camera => go.camera;
 		public ParticleSystem particleSystem => go.particleSystem;
 		public AudioSource audio => go.audio;
-		public Light light => go.light;
 
 		public void SendMessage(string methodName) => go.SendMessage(methodName);
 		public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);

@@ -93,7 +93,6 @@ namespace UnityEngine
 		public Camera camera => GetComponent<Camera>();
 		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
 		public AudioSource audio => GetComponent<AudioSource>();
-		public Light light => GetComponent<Light>();
 
 		// ---- messages ----
 		/// <summary>Calls the method on every MonoBehaviour of this active object (disabled ones too).</summary>

@@ -1,5 +1,5 @@
-// Stand-in for Unity's Renderer, MeshRenderer, Material, MaterialPropertyBlock, Shader, Texture and
-// Light, written for this project (not Unity's code). Nothing is drawn: colours and values are stored.
+// Stand-in for Unity's Renderer, MeshRenderer, Material, MaterialPropertyBlock, Shader and Texture,
+// written for this project (not Unity's code). Nothing is drawn: colours and values are stored.
 using System;
 using System.Collections.Generic;
 
@@ -104,14 +104,7 @@ namespace UnityEngine
 			block = block ?? new MaterialPropertyBlock();
 			properties.CopyTo(block);
 		}
-		public void GetPropertyBlock(MaterialPropertyBlock dest) { if (block != null) block.CopyTo(dest); else dest.Clear(); }
 	}
 
 	public class MeshRenderer : Renderer { }
-
-	public class Light : Behaviour
-	{
-		public Color color = Color.white;
-		public float intensity = 1f;
-	}
 }
