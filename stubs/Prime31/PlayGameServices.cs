@@ -45,7 +45,7 @@ public static class GPGManager
 /// each leaderboard are kept in memory for the process, and the show* screens print them.</summary>
 public static class PlayGameServices
 {
-	public const string PlayerId = "LocalPlayer";
+	const string PlayerId = "LocalPlayer";
 
 	static bool signedIn;
 	static readonly List<string> unlocked = new List<string>();

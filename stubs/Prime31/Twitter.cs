@@ -32,7 +32,7 @@ namespace Prime31
 	/// and a status update is printed ("[Twitter] ..."); their events are raised before the call returns.</summary>
 	public static class TwitterAndroid
 	{
-		public const string Username = "LocalPlayer";
+		const string Username = "LocalPlayer";
 
 		static bool loggedIn;
 
