@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -55,15 +56,18 @@ public static partial class Prefabs
 			e.healthBody.health = 400;
 			e.healthPartWings1.health = e.healthPartWings2.health = 200;
 			e.ShootingPoint.parent = e.turretGun;
+			// the ray is cast forward from megaRay: at the ship's height (y 6 with the boss at 8)
+			e.megaRay.transform.localPosition = new Vector3(0, -2, 0);
 			foreach (GameObject part in new[] { e.body, e.bodyPart1, e.bodyPart2, e.bodyTail })
 			{
 				part.AddComponent<MeshRenderer>();
 			}
-			e.colliderWings1.transform.localPosition = new Vector3(0, 0, 2.5f);
-			e.colliderWings2.transform.localPosition = new Vector3(0, 0, -2.5f);
+			// the wings spread across its flight (local x), the body along it
+			e.colliderWings1.transform.localPosition = new Vector3(2.5f, 0, 0);
+			e.colliderWings2.transform.localPosition = new Vector3(-2.5f, 0, 0);
 			e.hitpointsBody = Points(go.transform, "HitBody", 0, -1, 0, 1);
-			e.hitpointsWing1 = Points(go.transform, "HitWing1", 0, 1.8f, 2.6f, 3.4f);
-			e.hitpointsWing2 = Points(go.transform, "HitWing2", 0, -1.8f, -2.6f, -3.4f);
+			e.hitpointsWing1 = new[] { 1.8f, 2.6f, 3.4f }.Select(x => Points(go.transform, "HitWing1", x, 0)[0]).ToArray();
+			e.hitpointsWing2 = new[] { -1.8f, -2.6f, -3.4f }.Select(x => Points(go.transform, "HitWing2", x, 0)[0]).ToArray();
 			Build.Anim(e.explosionAnimation.gameObject, 1.5f, "Take 001");
 		});
 

@@ -286,7 +286,7 @@ public static class GameScene
 	}
 
 	/// <summary>The paths the wave files name. Enemies come in above the top of the screen (x > 12)
-	/// and leave below its bottom (x < -17); the boss paths stay on screen.</summary>
+	/// and leave below its bottom (x < -17); the boss paths stay on screen, their first leg down the screen (a boss faces along it).</summary>
 	static readonly Path[] AirPaths =
 	{
 		new Path("PathCenter", new float[] { 24, 1, 8, 1, -2, 1, -30, 1 }, 1),
@@ -295,6 +295,6 @@ public static class GameScene
 		new Path("PathSwoopLeft", new float[] { 24, 14, 6, 10, 2, 0, 6, -10, 24, -14 }, 1, 3),
 		new Path("PathSwoopRight", new float[] { 24, -14, 6, -10, 2, 0, 6, 10, 24, 14 }, 1, 3),
 		new Path("PathLeftSide", new float[] { 24, 12, 6, 12, -4, 9, -30, 9 }, 1),
-		new Path("PathBoss", new float[] { 9, 1, 4, -4, 1, 1, 4, 6 }, 1, 2, 3),
+		new Path("PathBoss", new float[] { 9, 1, 6, 1, 4, -4, 1, 1, 4, 6 }, 2, 3, 4),
 	};
 }

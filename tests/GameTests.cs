@@ -177,7 +177,7 @@ public class GameTests : Harness
 		Assert.Contains("descriptionSpeechLabel: \"Big contact ahead! Take it down!\"", output);
 		output = Play(Skip.Concat(new[] { "wait 3", "show" }).ToArray());
 		Assert.Contains(" BossManta (", output);
-		output = Play("wait 12", "show");
+		output = Play("wait 15", "show");
 		Assert.Contains("descriptionSpeechLabel: \"Good work, pilot. Area secured.\"", output);
 		output = Play(Skip.Concat(new[] { "wait 13", "show" }).ToArray());
 		Assert.Contains("descriptionSpeechLabel: \"The aliens are nesting in the jungle. Burn the pods.\"", output);

@@ -119,14 +119,19 @@ public class LevelTests : Harness
 		{
 			pilot.PlayUntil("never", 1);
 		}
-		string output = "";
-		for (int i = 0; i < 16 && !output.Contains("soundMegaRay"); i++)
+		// the ship held under the boss: the ray, once on, hits it (its explosion shows) and its health drops
+		Health health = UnityEngine.Object.FindObjectOfType<PlayerManager>().GetComponent<Health>();
+		bool hit = false;
+		for (int i = 0; i < 120 && !hit; i++)
 		{
-			Vector3 ship = UnityEngine.Object.FindObjectOfType<PlayerManager>().transform.position;
+			Vector3 ship = health.transform.position;
 			var touch = View.Screen(ship.x, 5, boss.transform.position.z);
-			output += pilot.Do(string.Format("touch {0:0} {1:0}", touch.sx, touch.sy - 93.6), "wait 0.5", "show", "lift");
+			int before = health.GetHealth();
+			string output = pilot.Do(string.Format("{0} {1:0} {2:0}", i == 0 ? "touch" : "drag", touch.sx, touch.sy - 93.6), "wait 0.1", "show");
+			hit = System.Text.RegularExpressions.Regex.IsMatch(output, @"\bsoundMegaRay\b") && boss.beamExplosion.activeSelf && health.GetHealth() < before;
 		}
-		Assert.Contains("soundMegaRay", output);
+		pilot.Do("lift");
+		Assert.True(hit);
 		bool wingsFirst = false;
 		pilot.Watch = () => { Watch(); wingsFirst |= boss != null && boss.healthBody.GetHealth() > 0 && boss.healthPartWings1.GetHealth() <= 0 && boss.healthPartWings2.GetHealth() <= 0; };
 		PlayToTheEnd(6);

@@ -31,7 +31,7 @@ public static class View
 /// ahead, weaving a little so that aimed shots miss; when what stands ahead does not move (the level has
 /// stopped for a boss), it sweeps its fire to and fro across all of it. Above all it keeps the ship out of the
 /// way of anything that will come within reach in the next second, each going on as it moved since the last
-/// look. (It does not use the mega bomb.)</summary>
+/// look, and out of the line of a boss's ray. (It does not use the mega bomb.)</summary>
 public class Pilot
 {
 	static readonly Regex Thing = new Regex(@" (\w[\w()]*) \((-?\d+),(-?\d+)\)");
@@ -139,6 +139,9 @@ public class Pilot
 		{
 			goalZ = ahead[0].z;
 		}
+		// the dragonfly boss's ray, while it charges and fires: out of the line ahead of the boss, as it moves
+		var ray = things.Concat(last).Where(t => t.name == "healthBody" && LastScreen.Contains("soundMegaRay")).Select(t => t.z).ToList();
+		double rayMove = ray.Count == 2 ? (ray[0] - ray[1]) * 2 : 0;
 		double best = double.MaxValue, bx = me.x, bz = me.z;
 		for (double x = -12; x <= 0; x += 1)
 		{
@@ -158,6 +161,17 @@ public class Pilot
 						{
 							score += 1000 / (1 + k);
 						}
+					}
+				}
+				if (ray.Count > 0 && Math.Sign(z - ray[0]) != Math.Sign(me.z - ray[0]))
+				{
+					score += 500;	// not across it
+				}
+				for (int k = 0; k <= 4 && ray.Count > 0; k++)
+				{
+					if (Math.Abs(ray[0] + rayMove * k / 4 - z) < 1.5)
+					{
+						score += 500 / (1 + k);
 					}
 				}
 				if (score < best)

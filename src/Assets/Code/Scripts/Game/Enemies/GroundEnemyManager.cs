@@ -410,6 +410,7 @@ public class GroundEnemyManager : MonoBehaviour
 		podEnemiesList.Clear();
 		brainBugEnemiesList.Clear();
 		theGroundObjectsPool.Clear();
+		totalEnemiesInPool = 0;
 		gos = null;
 		groundPaths = null;
 		groundHoles = null;
