@@ -17,6 +17,26 @@ public class GameRulesTests : Harness
 	}
 
 	[Fact]
+	public void TimersStartOnAnEmptyListAndPausingStopsOnlyRunningOnes()
+	{
+		Boot("wait 0.1");
+		int fired = 0;
+		TimerManager.InitTimerManager(0);
+		Assert.True(TimerManager.StartTimer(0.01f, data => fired += (int)data.dataCallback[0], 2));
+		TimerManager.DestroyAndCleanUp();
+		Assert.True(TimerManager.StartTimer(0.01f, () => fired++));
+		TimerManager.UpdateTimers();
+		Assert.Equal(1, fired);
+		TimerManager.PauseAllTimers(true);
+		TimerManager.StartTimer(0.01f, () => fired++);
+		TimerManager.UpdateTimers();
+		Assert.Equal(1, fired);
+		TimerManager.PauseAllTimers(false);
+		TimerManager.UpdateTimers();
+		Assert.Equal(2, fired);
+	}
+
+	[Fact]
 	public void ABulletHitsAnEnemyOnlyWithinItsDetectionRadius()
 	{
 		Level1("wait 1.5");

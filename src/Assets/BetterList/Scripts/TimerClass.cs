@@ -11,6 +11,7 @@ public class TimerClass
 	
 	private float timer = 0;
 	public bool isActive = false;
+	private bool isPaused = false;
 	private float waitingTime = 2;
 	private TimerCallBackData timerCallback = new TimerCallBackData();
 	public TimerClass()
@@ -44,14 +45,7 @@ public class TimerClass
 	}
 	public void PauseTimer(bool thePause)
 	{
-		if(isActive == !thePause)
-        {
-			isActive = thePause;
-		}
-        else
-        {
-			isActive = !thePause;
-		}
+		isPaused = thePause;
 	}
 	public void StartTimer(float waitValue, bool _isActive)
 	{
@@ -74,7 +68,7 @@ public class TimerClass
 	}
 	public void UpdateTimer()
 	{
-		if (isActive)
+		if (isActive && !isPaused)
 		{
 			timer += Time.deltaTime;
 			if (timer >= waitingTime)

@@ -135,7 +135,7 @@ public static class TimerManager
                 foundAll = true;
             }
         }
-        if (foundAll)
+        if (foundAll || t == 0)
         {
             TimerClass newTimer = new TimerClass();
             newTimer.isActive = false;
@@ -168,7 +168,7 @@ public static class TimerManager
 				foundAll = true;
 			}
 		}
-        if (foundAll)
+        if (foundAll || t == 0)
         {
             TimerClass newTimer = new TimerClass();
             newTimer.isActive = false;
