@@ -83,6 +83,19 @@ public class MenuTests : Harness
 		string output = Boot(Then("click ButtonScores", "click ButtonAchievements"));
 		Assert.Contains("[PlayGames] Leaderboards: no scores", output);
 		Assert.Contains("[PlayGames] Achievements: none unlocked", output);
+		AchievementsAndLeaderBoardsManager achievements = AchievementsAndLeaderBoardsManager.instance;
+		achievements.CheckForAchievementCompletion(1);
+		Play("wait 1");
+		achievements.CheckForAchievementCompletion(2);
+		Play("wait 1");
+		achievements.CheckForAchievementCompletion(3);
+		output = Play("wait 30", "click ButtonAchievements");
+		foreach (string id in new[] { "achievement_social_share", "achievement_boss_no_megabomb", "achievement_all_powerups" })
+		{
+			Assert.Contains("[PlayGames] Achievement " + id + ": unlocked", output);
+		}
+		output = Play("click ButtonOptions", "wait 1", "click ButtonPlayGames", "click ButtonAchievements", "click ButtonPlayGames", "click ButtonPlayGames");
+		Assert.Single(output.Split('\n'), line => line.StartsWith("[PlayGames] Achievement achievement_social_share"));
 	}
 
 	[Fact]

@@ -38,6 +38,7 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
     int idAchievementActive = -1;
 
     List<AchievementsOffline> localAchievementList = new List<AchievementsOffline>();
+    List<int> achievementsWaitingList = new List<int>();
     List<GPGAchievementMetadata> _achievementList;
 
     bool showAchievementsAfterLogin = false;
@@ -62,7 +63,7 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
                 PlayGameServices.setAchievementToastSettings(GPGToastPlacement.Bottom, 50);
             }
         }
-        else
+        else if (isLogged)
         {
             AuthenticationSucceededEvent(string.Empty);
         }
@@ -172,12 +173,16 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
         {
             ShowLeaderboards();
         }
+        showAchievementsAfterLogin = false;
+        showLeaderboardsAfterLogin = false;
     }
 
     void AuthenticationFailedEvent(string error)
     {
         _loginInProgress = false;
         isLogged = false;
+        showAchievementsAfterLogin = false;
+        showLeaderboardsAfterLogin = false;
         if (EvntLogged != null)
         {
             EvntLogged(false);
@@ -330,7 +335,7 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
 
         ArrayList mainLevelArray = (ArrayList)hashTable["AchievementsList"];
         int achievementCounter = 0;
-        for (int i = 0; i < mainLevelArray.Count; i++)
+        for (int i = 0; i < mainLevelArray.Count && achievementCounter < localAchievementList.Count; i++)
         {
             Hashtable achievementPropertiesHashtable = (Hashtable)((Hashtable)mainLevelArray[i])["AchievementProperties"];
             if (localAchievementList[achievementCounter].theID == achievementPropertiesHashtable["id"].ToString())
@@ -347,7 +352,7 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
         achievementStatus _achievementStatusTemp = achievementStatus.None;
 		_achievementStatusTemp = (AchievementsAndLeaderBoardsManager.achievementStatus)data.dataCallback[0];
 
-		if ( _achievementStatusTemp == achievementStatus.UnlockingNow)
+		if ( _achievementStatusTemp == achievementStatus.UnlockingNow || achievementUnlocked == false)
 		{
 			UnlockAchievement(numberAchievementTmp);
 		}
@@ -409,6 +414,10 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
             idAchievementActive = number;
             PostAchievementOffline(number);
         }
+        else if (achievementTimer.GetTimerIsActive())
+        {
+            achievementsWaitingList.Add(number);
+        }
         else
         {
             numberAchievementTmp = number;
@@ -452,6 +461,12 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
             EvntHideAchivement();
 
         achievementUnlocked = false;
+        if (achievementsWaitingList.Count > 0 && achievementTimer.GetTimerIsActive() == false)
+        {
+            numberAchievementTmp = achievementsWaitingList[0];
+            achievementsWaitingList.RemoveAt(0);
+            achievementTimer.StartTimerParameters(3.0f, true, new object[] { achievementStatus.UnlockingNow });
+        }
     }
 
     public void PostScore(int theScore)
