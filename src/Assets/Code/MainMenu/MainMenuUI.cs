@@ -993,7 +993,7 @@ public class MainMenuUI : MonoBehaviour
 		infoPanelOpened = false;
 		
 		string url = infoLabel.GetUrlAtPosition(UICamera.lastHit.point);
-		if (!string.IsNullOrEmpty(url))
+		if (!string.IsNullOrEmpty(url) && !Input.GetKeyDown(KeyCode.Escape))
 		{
 			Application.OpenURL(url);
 		}

@@ -75,12 +75,12 @@ public class BonusItemsManager : MonoBehaviour {
         {
             totalPowerupsWithinLevel = totalPowerUps;
         }
-        spawnPosition = position;
-        TimerManager.StartTimer(delayOnAppear, ShowBonusItem);
+        TimerManager.StartTimer(delayOnAppear, ShowBonusItem, position);
     }
 
-    void ShowBonusItem()
+    void ShowBonusItem(TimerCallBackData data)
     {
+        spawnPosition = (Vector3)data.dataCallback[0];
         totalPowerupsWithinLevel--;
         int numberRandom = 0;
         int numberRandomTemp = 0;

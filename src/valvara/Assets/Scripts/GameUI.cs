@@ -255,6 +255,8 @@ public class GameUI : MonoBehaviour {
 		SpeechGO.transform.localPosition = outsideScreenPosition;
 		HudGO.transform.localPosition = outsideScreenPosition;
 
+        SocialNetworkManager.instance.E_evntTwitterPosted -= AchievementCheckCallback;
+        SocialNetworkManager.instance.E_evntFacebookPosted -= AchievementCheckCallback;
         SocialNetworkManager.instance.E_evntTwitterPosted += AchievementCheckCallback;
         SocialNetworkManager.instance.E_evntFacebookPosted += AchievementCheckCallback;
 		_gameLoading = false;
