@@ -41,7 +41,7 @@ public static partial class Prefabs
 			Build.Anim(e.explosionAnimation.gameObject, 1.5f, "Take 001");
 		});
 		// the air boss of level 5: a eurypterus with two ghost copies (renderMesh is the real one), two wings each
-		Enemy<EnemyEurypterusBoss>("BossEurypterus", _BulletTypes._3wayBulletBoss, 700, 2f, (go, e) =>
+		Enemy<EnemyEurypterusBoss>("BossEurypterus", _BulletTypes._enemyBoss1Bullet, 700, 2f, (go, e) =>
 		{
 			e.scoreEnemy = 8000;
 			e.detectionBulletRadius = 1.2f;

@@ -144,16 +144,19 @@ public class LevelTests : Harness
 	{
 		StartLevel(5);
 		float spread = 0;
+		bool fired = false;
 		pilot.Watch = () =>
 		{
 			Watch();
 			foreach (EnemyEurypterusBoss b in UnityEngine.Object.FindObjectsOfType<EnemyEurypterusBoss>().Where(b => b.GetEnemyAlive()))
 			{
 				spread = Math.Max(spread, Math.Max(Vector3.Distance(b.ghostCopyTR1.position, b.renderMesh.position), Vector3.Distance(b.ghostCopyTR2.position, b.renderMesh.position)));
+				fired |= Engine.AllSceneObjects().Any(g => g.name.StartsWith("BulletBossEurypterus") && OnScreen(g.transform));
 			}
 		};
 		PlayToTheEnd(5);
 		Assert.True(spread > 2, "copies at " + spread);
+		Assert.True(fired);
 		Assert.Contains("killed", enemies["EnemyEurypterusBoss"]);
 	}
 

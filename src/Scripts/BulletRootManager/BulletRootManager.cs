@@ -1199,7 +1199,7 @@ public class BulletRootManager : MonoBehaviour
 			    }else {
                     turretTransform.localRotation = Quaternion.identity;
 			    }
-			    BulletEnemyBoss1Bullet(_BulletTypes._3wayBulletBoss);
+			    BulletEnemyBoss1Bullet(thisBulletType);
 			    return true;
 		    case _BulletTypes._showerBulletHell:
 		    case _BulletTypes._enemyBossBullet:
