@@ -128,8 +128,8 @@ public static partial class Prefabs
 			{
 				GameObject bug = Build.Obj("Bug" + i, go.transform);
 				bug.transform.localPosition = Quaternion.Euler(0, 120 * i, 0) * new Vector3(0, 0, 2f);
-				bug.AddComponent<Health>().health = 30;
 				EnemyBrainBugGroupped child = Build.Fill(bug.AddComponent<EnemyBrainBugGroupped>());
+				bug.AddComponent<Health>().health = 30;
 				Parent58(child.turretTransformGun, child.ShootingTurretPoint, child.muzzleFlash);
 				e.childEnemies.Add(child);
 			}

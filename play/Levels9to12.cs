@@ -86,8 +86,9 @@ public static partial class Prefabs
 			{
 				GameObject tip = Build.Obj("Tip" + i, go.transform);
 				tip.transform.localPosition = new Vector3(i == 0 ? 1.2f : -0.8f, 0, i == 0 ? 0 : i == 1 ? -1.2f : 1.2f);
-				tip.AddComponent<Health>().health = big ? 40 : 20;
+				// the tip's script before its Health: the tentacle lists each tip by its first MonoBehaviour
 				C c = Build.Fill(tip.AddComponent<C>(), null, "turretDestroyed", "turretTransformGun", "ShootingTurretPoint", "muzzleFlash", "renderMesh", "hitPartRenderer", "hitBox");
+				tip.AddComponent<Health>().health = big ? 40 : 20;
 				((Transform)typeof(C).GetField("ShootingTurretPoint").GetValue(c)).parent = (Transform)typeof(C).GetField("turretTransformGun").GetValue(c);
 				tips.Add(c);
 			}

@@ -161,6 +161,34 @@ public class LevelTests : Harness
 	}
 
 	[Fact]
+	public void APlayersMissileHomesOnTheNearestTipOfATentacle()
+	{
+		DataPreferencesStorage saved = new DataPreferencesStorage();
+		saved.levelUnlocked = 8;
+		saved.typeOfControls = ControlType.iCade; // the ship holds its fire
+		SaveData.Save(saved, "OptionsPreferences.data");
+		Boot(ToLevelList.Concat(new[] { "click Level9", "wait 10", "click ButtonSkipDialog", "click ButtonSkipDialog", "click ButtonSkipDialog" }).ToArray());
+		PlayerManager player = UnityEngine.Object.FindObjectOfType<PlayerManager>();
+		EnemyTentacles tentacle = null;
+		// until a tentacle is the nearest enemy by far
+		for (int i = 0; i < 900 && tentacle == null; i++)
+		{
+			Play("wait 0.1");
+			BaseEnemy[] near = UnityEngine.Object.FindObjectsOfType<BaseEnemy>().Where(e => e.GetEnemyAlive()).OrderBy(e => Vector3.Distance(e.GetEnemyPosition(), player.transform.position)).ToArray();
+			if (near.Length > 0 && near[0] is EnemyTentacles && (near.Length == 1 || Vector3.Distance(near[1].GetEnemyPosition(), player.transform.position) > Vector3.Distance(near[0].GetEnemyPosition(), player.transform.position) + 3))
+			{
+				tentacle = (EnemyTentacles)near[0];
+			}
+		}
+		BulletRootManager bullets = UnityEngine.Object.FindObjectOfType<BulletRootManager>();
+		bullets.ActiveMissile();
+		bullets.StartShootMissile(player.TurretGun.position, player.TurretGun.rotation, 1f);
+		Play("wait 2");
+		Assert.Contains(tentacle.childEnemies, tip => !tip.GetIsAlive());
+		Assert.Equal(60, tentacle.GetComponent<Health>().GetHealth());
+	}
+
+	[Fact]
 	public void Level4TheWormKillsAlphaLeaderFightsFromItsHolesAndInFlightAndDies()
 	{
 		StartLevel(4);

@@ -431,8 +431,8 @@ public class BulletObject {
 					if (groundEnemiesList != null) {
 						for (int i = 0; i < groundEnemiesList.size; i++) {
 							
-							if (closestEnemyTrackedByMissileGO is IGroundEnemyParent) {
-								List<MonoBehaviour> allChilds = (closestEnemyTrackedByMissileGO as IGroundEnemyParent).ReturnChildList ();
+							if (groundEnemiesList[i] is IGroundEnemyParent) {
+								List<MonoBehaviour> allChilds = (groundEnemiesList[i] as IGroundEnemyParent).ReturnChildList ();
 								
 								for (int j = 0; j < allChilds.Count; j++) {
 									if ((allChilds[j] as IGroundEnemy).GetIsAlive ()) {
