@@ -130,6 +130,25 @@ public class GameTests : Harness
 		Assert.True(output.Split(" EnemyShip").Length < enemies);
 		output = Play("wait 2", "click ButtonMegaBomb", "wait 1", "show");
 		Assert.DoesNotContain("soundMegaBombPlayer", output);
+		// a bomb of the high quality type: its thunderbolts strike, then it finishes
+		MegaBomb bomb = new GameObject("MegaBombHighQuality").AddComponent<MegaBomb>();
+		bomb.megaBombTye = _megaBombType.ExplosionHighQuality;
+		bomb.shipsTween = new GameObject("Ships");
+		bomb.rootExplosions = new GameObject("RootExplosions");
+		bomb.rootExplosions.transform.parent = bomb.transform;
+		for (int i = 0; i < 36; i++)
+		{
+			new GameObject("CFXM_Thunderbolt" + i).AddComponent<ParticleSystem>().transform.parent = bomb.rootExplosions.transform;
+		}
+		bool finished = false;
+		bomb.E_EvntMegaBombFinished += () => finished = true;
+		Play("wait 0.1");
+		bomb.LaunchBomb(Object.FindObjectOfType<BulletRootManager>());
+		output = Play("wait 1", "show");
+		Assert.Contains("soundMegaBombPlayer", output);
+		Assert.True(bomb.rootExplosions.transform.Find("CFXM_Thunderbolt0").particleSystem.isPlaying);
+		Play("wait 4");
+		Assert.True(finished);
 	}
 
 	[Fact]

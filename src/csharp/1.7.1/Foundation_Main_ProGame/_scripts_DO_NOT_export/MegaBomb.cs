@@ -450,6 +450,30 @@ public class MegaBomb : MonoBehaviour {
 
 
                     break;
+                case _megaBombType.ExplosionHighQuality:
+
+                    // the thunderbolts strike all together as the ships come in
+
+                    if (shipsTween.transform.localPosition.x > 2f && explosionStep == 0)
+                    {
+                        explosionStep = 1;
+
+                        for (int i = 0; i < 36; i++)
+                        {
+                            explosionList[i].particleSystem.Play(true);
+                        }
+
+                        bulletManager.RemoveBulletsFromScreen();
+
+                        bulletManager.CheckCollisionsWithEnemies(explosionList[18].transform.position, 50f, explosionDamage);
+
+                        SoundManager.instance.PlaySound(SoundsGame.instance.soundMegaBombPlayer);
+
+                        // finish and stop animiation once the ships have passed
+                        TimerManager.StartTimer(3f, StopUpdate);
+                    }
+
+                    break;
 
             }
 
