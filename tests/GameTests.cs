@@ -151,6 +151,37 @@ public class GameTests : Harness
 		Assert.True(finished);
 	}
 
+	static GameObject[] PlayerBullets()
+	{
+		return Engine.AllSceneObjects().Where(go => go.name.StartsWith("BulletPlayer")).ToArray();
+	}
+
+	[Fact]
+	public void PlayerBulletsFlyOnAfterTheirPoolIsRestartedOrClearedInFlight()
+	{
+		Level1("wait 8");
+		BulletRootManager bullets = Object.FindObjectOfType<BulletRootManager>();
+		// restarted: each bullet, shot again later, moves at the one speed of all
+		bullets.RestartBullets();
+		float slowest = float.MaxValue, fastest = 0;
+		for (int i = 0; i < 1200; i++)
+		{
+			Dictionary<GameObject, Vector3> before = PlayerBullets().ToDictionary(b => b, b => b.transform.position);
+			Play("wait 0.016");
+			foreach (float step in before.Select(b => Vector3.Distance(b.Value, b.Key.transform.position)).Where(step => step > 0.01f && step < 5))
+			{
+				slowest = System.Math.Min(slowest, step);
+				fastest = System.Math.Max(fastest, step);
+			}
+		}
+		Assert.True(fastest < slowest * 1.1f, slowest + " to " + fastest);
+		// cleared: none is left still on the screen, out of play
+		bullets.ClearBullets();
+		Dictionary<GameObject, Vector3> at = PlayerBullets().ToDictionary(b => b, b => b.transform.position);
+		Play("wait 0.1");
+		Assert.All(at, b => Assert.True(b.Key.transform.position != b.Value || b.Value.y < -1000));
+	}
+
 	[Fact]
 	public void DamageCostsLivesUntilGameOverThenRestartOrExit()
 	{

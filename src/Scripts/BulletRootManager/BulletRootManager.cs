@@ -252,9 +252,11 @@ public class BulletRootManager : MonoBehaviour
     public void ClearBullets() {
         uniqueidBulletBosses = 0;
         if (bulletsAliveList != null) {
-            // unsuscribe delegates from all bullets of player
+            // kill all bullets of player with their delegate unsuscribed meanwhile (the player pool is kept)
             for (int i = bulletsAliveList.size - 1; i >= 0; i--) {
                 bulletsAliveList[i].EvntBulletDead -= BulletDead;
+                bulletsAliveList[i].BulletDead();
+                bulletsAliveList[i].EvntBulletDead += BulletDead;
             }
             bulletsAliveList.Clear();
         }
@@ -309,6 +311,7 @@ public class BulletRootManager : MonoBehaviour
             for (int i = bulletsAliveList.size - 1; i >= 0; i--) {
                 bulletsAliveList[i].EvntBulletDead -= BulletDead;
                 bulletsAliveList[i].BulletDead();
+                bulletsAliveList[i].EvntBulletDead += BulletDead;
             }
             bulletsAliveList.Clear();
         }
@@ -317,6 +320,7 @@ public class BulletRootManager : MonoBehaviour
             for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--) {
                 bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
                 bossesBulletsAliveList[i].BulletDead();
+                bossesBulletsAliveList[i].EvntBulletDead += BulletBossDead;
             }
             bossesBulletsAliveList.Clear();
         }
@@ -325,6 +329,7 @@ public class BulletRootManager : MonoBehaviour
             for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--) {
                 bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
                 bombsAndShipsAliveList[i].BulletDead();
+                bombsAndShipsAliveList[i].EvntBulletDead += BulletBombDead;
             }
             bombsAndShipsAliveList.Clear();
         }
