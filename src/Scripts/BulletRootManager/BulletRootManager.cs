@@ -228,13 +228,13 @@ public class BulletRootManager : MonoBehaviour
 		}
 
 		for (int i = bulletSpritesPlayerList.size -1; i >= 0; i--) {
-				Destroy(bulletSpritesPlayerList[i]);
+				Destroy(bulletSpritesPlayerList[i].gameObject);
 			}
 		for (int i = bulletSpritesPlayer3WayList.size -1; i >= 0; i--) {
-			Destroy(bulletSpritesPlayer3WayList[i]);
+			Destroy(bulletSpritesPlayer3WayList[i].gameObject);
 		}
 		for (int i = bulletSpritesPlayer3Way1List.size -1; i >= 0; i--) {
-			Destroy(bulletSpritesPlayer3Way1List[i]);
+			Destroy(bulletSpritesPlayer3Way1List[i].gameObject);
 		}
 
 		missileObjList = null;
@@ -1069,9 +1069,9 @@ public class BulletRootManager : MonoBehaviour
                 if (totalBulletsFiredSlide < 54) {
                     if (totalBulletsFiredSlide < section1) {
                         turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0, angleForBullets, 0);
-                    } else if (totalBulletsFiredSlide > section1 && totalBulletsFiredSlide < section2) {
+                    } else if (totalBulletsFiredSlide >= section1 && totalBulletsFiredSlide < section2) {
                         turretTransform.localEulerAngles = turretTransform.localEulerAngles - new Vector3(0, angleForBullets + 3, 0);
-                    } else if (totalBulletsFiredSlide > section2) {
+                    } else if (totalBulletsFiredSlide >= section2) {
                         turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0, angleForBullets, 0);
                     }
 

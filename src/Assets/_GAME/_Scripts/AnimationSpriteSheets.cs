@@ -59,6 +59,7 @@ public class AnimationSpriteSheets
 	public void DestroyAnimation()
 	{
 		animatedGO = null;
+		Object.Destroy(sheetMaterial);
 		sheetMaterial = null;
 	}
 

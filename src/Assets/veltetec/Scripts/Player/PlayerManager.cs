@@ -118,7 +118,7 @@ public class PlayerManager : MonoBehaviour {
 		muzzleFlash3 = null;
 		muzzleFlash4 = null;
 		muzzleFlash5 = null;
-		if(RootGameManager.instance._controls == ControlType.iCade)
+		if(RootGameManager.instance != null && RootGameManager.instance._controls == ControlType.iCade)
 			playerControls.StopIcadeControls();
 		playerControls.E_EvntPlayerFireButton -= ShootJoystick;
 		playerControls.E_EvntPlayerMegaBombButton -= UseMegaBombWithJoystick;

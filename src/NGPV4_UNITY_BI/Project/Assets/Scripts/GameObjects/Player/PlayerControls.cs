@@ -327,6 +327,7 @@ public class PlayerControls  {
 				isInMovement=false;
 				moveX=0;
 				moveZ=0;
+				fingerID = -1;
 				shipDirection=enumShipDirection.None;
 			}
 		}
@@ -396,6 +397,7 @@ public class PlayerControls  {
 		if (Input.GetTouch (touchid).phase == TouchPhase.Canceled )
 		{
 			if(fingerID==Input.GetTouch (touchid).fingerId){
+				fingerID = -1;
 				isInMovement=false;
 				cameraTouchesRay = the3DCamera.ScreenPointToRay (new Vector3 (Input.GetTouch (touchid).position.x, Input.GetTouch (touchid).position.y+screenPercentageY, 0));
 				RaycastHit hit;
@@ -469,8 +471,8 @@ public class PlayerControls  {
 		}
 		
 		
-		//RELEASED THE FINGER PHASE
-		if (Input.GetTouch (touchid).phase == TouchPhase.Ended )
+		//RELEASED OR CANCELED THE FINGER PHASE
+		if (Input.GetTouch (touchid).phase == TouchPhase.Ended || Input.GetTouch (touchid).phase == TouchPhase.Canceled )
 		{
 			if(fingerID==Input.GetTouch (touchid).fingerId){
 				fingerID = -1;
