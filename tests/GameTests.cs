@@ -130,6 +130,56 @@ public class GameTests : Harness
 		Assert.True(output.Split(" EnemyShip").Length < enemies);
 		output = Play("wait 2", "click ButtonMegaBomb", "wait 1", "show");
 		Assert.DoesNotContain("soundMegaBombPlayer", output);
+		// a bomb of the high quality type: its thunderbolts strike, then it finishes
+		MegaBomb bomb = new GameObject("MegaBombHighQuality").AddComponent<MegaBomb>();
+		bomb.megaBombTye = _megaBombType.ExplosionHighQuality;
+		bomb.shipsTween = new GameObject("Ships");
+		bomb.rootExplosions = new GameObject("RootExplosions");
+		bomb.rootExplosions.transform.parent = bomb.transform;
+		for (int i = 0; i < 36; i++)
+		{
+			new GameObject("CFXM_Thunderbolt" + i).AddComponent<ParticleSystem>().transform.parent = bomb.rootExplosions.transform;
+		}
+		bool finished = false;
+		bomb.E_EvntMegaBombFinished += () => finished = true;
+		Play("wait 0.1");
+		bomb.LaunchBomb(Object.FindObjectOfType<BulletRootManager>());
+		output = Play("wait 1", "show");
+		Assert.Contains("soundMegaBombPlayer", output);
+		Assert.True(bomb.rootExplosions.transform.Find("CFXM_Thunderbolt0").particleSystem.isPlaying);
+		Play("wait 4");
+		Assert.True(finished);
+	}
+
+	static GameObject[] PlayerBullets()
+	{
+		return Engine.AllSceneObjects().Where(go => go.name.StartsWith("BulletPlayer")).ToArray();
+	}
+
+	[Fact]
+	public void PlayerBulletsFlyOnAfterTheirPoolIsRestartedOrClearedInFlight()
+	{
+		Level1("wait 8");
+		BulletRootManager bullets = Object.FindObjectOfType<BulletRootManager>();
+		// restarted: each bullet, shot again later, moves at the one speed of all
+		bullets.RestartBullets();
+		float slowest = float.MaxValue, fastest = 0;
+		for (int i = 0; i < 1200; i++)
+		{
+			Dictionary<GameObject, Vector3> before = PlayerBullets().ToDictionary(b => b, b => b.transform.position);
+			Play("wait 0.016");
+			foreach (float step in before.Select(b => Vector3.Distance(b.Value, b.Key.transform.position)).Where(step => step > 0.01f && step < 5))
+			{
+				slowest = System.Math.Min(slowest, step);
+				fastest = System.Math.Max(fastest, step);
+			}
+		}
+		Assert.True(fastest < slowest * 1.1f, slowest + " to " + fastest);
+		// cleared: none is left still on the screen, out of play
+		bullets.ClearBullets();
+		Dictionary<GameObject, Vector3> at = PlayerBullets().ToDictionary(b => b, b => b.transform.position);
+		Play("wait 0.1");
+		Assert.All(at, b => Assert.True(b.Key.transform.position != b.Value || b.Value.y < -1000));
 	}
 
 	[Fact]

@@ -228,13 +228,13 @@ public class BulletRootManager : MonoBehaviour
 		}
 
 		for (int i = bulletSpritesPlayerList.size -1; i >= 0; i--) {
-				Destroy(bulletSpritesPlayerList[i]);
+				Destroy(bulletSpritesPlayerList[i].gameObject);
 			}
 		for (int i = bulletSpritesPlayer3WayList.size -1; i >= 0; i--) {
-			Destroy(bulletSpritesPlayer3WayList[i]);
+			Destroy(bulletSpritesPlayer3WayList[i].gameObject);
 		}
 		for (int i = bulletSpritesPlayer3Way1List.size -1; i >= 0; i--) {
-			Destroy(bulletSpritesPlayer3Way1List[i]);
+			Destroy(bulletSpritesPlayer3Way1List[i].gameObject);
 		}
 
 		missileObjList = null;
@@ -252,9 +252,11 @@ public class BulletRootManager : MonoBehaviour
     public void ClearBullets() {
         uniqueidBulletBosses = 0;
         if (bulletsAliveList != null) {
-            // unsuscribe delegates from all bullets of player
+            // kill all bullets of player with their delegate unsuscribed meanwhile (the player pool is kept)
             for (int i = bulletsAliveList.size - 1; i >= 0; i--) {
                 bulletsAliveList[i].EvntBulletDead -= BulletDead;
+                bulletsAliveList[i].BulletDead();
+                bulletsAliveList[i].EvntBulletDead += BulletDead;
             }
             bulletsAliveList.Clear();
         }
@@ -309,6 +311,7 @@ public class BulletRootManager : MonoBehaviour
             for (int i = bulletsAliveList.size - 1; i >= 0; i--) {
                 bulletsAliveList[i].EvntBulletDead -= BulletDead;
                 bulletsAliveList[i].BulletDead();
+                bulletsAliveList[i].EvntBulletDead += BulletDead;
             }
             bulletsAliveList.Clear();
         }
@@ -317,6 +320,7 @@ public class BulletRootManager : MonoBehaviour
             for (int i = bossesBulletsAliveList.size - 1; i >= 0; i--) {
                 bossesBulletsAliveList[i].EvntBulletDead -= BulletBossDead;
                 bossesBulletsAliveList[i].BulletDead();
+                bossesBulletsAliveList[i].EvntBulletDead += BulletBossDead;
             }
             bossesBulletsAliveList.Clear();
         }
@@ -325,6 +329,7 @@ public class BulletRootManager : MonoBehaviour
             for (int i = bombsAndShipsAliveList.size - 1; i >= 0; i--) {
                 bombsAndShipsAliveList[i].EvntBulletDead -= BulletBombDead;
                 bombsAndShipsAliveList[i].BulletDead();
+                bombsAndShipsAliveList[i].EvntBulletDead += BulletBombDead;
             }
             bombsAndShipsAliveList.Clear();
         }
@@ -1064,9 +1069,9 @@ public class BulletRootManager : MonoBehaviour
                 if (totalBulletsFiredSlide < 54) {
                     if (totalBulletsFiredSlide < section1) {
                         turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0, angleForBullets, 0);
-                    } else if (totalBulletsFiredSlide > section1 && totalBulletsFiredSlide < section2) {
+                    } else if (totalBulletsFiredSlide >= section1 && totalBulletsFiredSlide < section2) {
                         turretTransform.localEulerAngles = turretTransform.localEulerAngles - new Vector3(0, angleForBullets + 3, 0);
-                    } else if (totalBulletsFiredSlide > section2) {
+                    } else if (totalBulletsFiredSlide >= section2) {
                         turretTransform.localEulerAngles = turretTransform.localEulerAngles + new Vector3(0, angleForBullets, 0);
                     }
 
@@ -1199,7 +1204,7 @@ public class BulletRootManager : MonoBehaviour
 			    }else {
                     turretTransform.localRotation = Quaternion.identity;
 			    }
-			    BulletEnemyBoss1Bullet(_BulletTypes._3wayBulletBoss);
+			    BulletEnemyBoss1Bullet(thisBulletType);
 			    return true;
 		    case _BulletTypes._showerBulletHell:
 		    case _BulletTypes._enemyBossBullet:
