@@ -76,6 +76,19 @@ public class LevelTests : Harness
 		pilot.Do("click Level" + level);
 	}
 
+	/// <summary>Plays on until an enemy of that class is ready (at most five minutes); gives it back.</summary>
+	T PlayUntilSeen<T>(Func<T, bool> ready) where T : UnityEngine.Object
+	{
+		T found = null;
+		for (int i = 0; i < 300 && found == null; i++)
+		{
+			pilot.PlayUntil("never", 1);
+			found = UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(ready);
+		}
+		Assert.NotNull(found);
+		return found;
+	}
+
 	/// <summary>Plays on until the next level's loading screen (or the end of the game); gives back the log.</summary>
 	string PlayToTheEnd(int level)
 	{
@@ -137,6 +150,46 @@ public class LevelTests : Harness
 		PlayToTheEnd(6);
 		Assert.True(wingsFirst);
 		Assert.Contains("killed", enemies["EnemyDragonFlyBoss"]);
+	}
+
+	[Fact]
+	public void TheDragonFlyBossHasItsTurretAgainAfterARestart()
+	{
+		StartLevel(6);
+		EnemyDragonFlyBoss boss = PlayUntilSeen<EnemyDragonFlyBoss>(b => b.GetEnemyAlive() && OnScreen(b.transform));
+		boss.healthBody.RemoveHealth(boss.healthBody.GetHealth());
+		pilot.Do("wait 2");
+		Assert.False(boss.turretGun.gameObject.activeSelf);
+		boss.RestartEnemy();	// as a restart after a game over does to every enemy of the level
+		Assert.True(boss.turretGun.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void AnAngryPodWithoutABrokenBodyStillDies()
+	{
+		StartLevel(6);
+		EnemyAngryPodSemiBoss pod = PlayUntilSeen<EnemyAngryPodSemiBoss>(p => p.GetEnemyAlive() && OnScreen(p.transform));
+		pod.bodyBroken = null;
+		pod.GetComponent<Health>().RemoveHealth(pod.GetComponent<Health>().GetHealth());
+		pilot.Do("wait 1");
+		Assert.True(pod.GetWasKilled() && !pod.GetEnemyAlive());
+	}
+
+	[Fact]
+	public void ABrainBugsTurretIsHitWithinItsOwnRadius()
+	{
+		StartLevel(8);
+		EnemyBrainBug bug = PlayUntilSeen<EnemyBrainBug>(b => b.GetEnemyAlive() && b.childEnemies.All(c => c.GetAlive()) && OnScreen(b.transform));
+		EnemyBrainBugGroupped turret = bug.childEnemies[0];
+		Health health = turret.GetComponent<Health>();
+		int before = health.GetHealth();
+		Vector3 away = turret.transform.position - bug.transform.position;
+		away = new Vector3(away.x, 0, away.z).normalized;
+		// a missile, checked without hit boxes: 1.05 from the turret is out of its radius (0.9), not of the bug's (1.2)
+		Assert.Equal(0, bug.CheckBulletCollisionNohitBox(turret.transform.position + away * 1.05f, 10, _BulletTypes._missileBullet));
+		Assert.Equal(before, health.GetHealth());
+		Assert.Equal(1, bug.CheckBulletCollisionNohitBox(turret.transform.position + away * 0.8f, 10, _BulletTypes._missileBullet));
+		Assert.Equal(before - 10, health.GetHealth());
 	}
 
 	[Fact]

@@ -373,7 +373,7 @@ public class EnemyBrainBug :  BaseEnemy, IGroundBrokenEnemies, IGroundEnemyParen
                 Vector3 positionSmall = new Vector3(childEnemies[i].GetEnemyPosition().x, 0f, childEnemies[i].GetEnemyPosition().z);
                 Vector3 diferenciaSmall = bulletPos - positionSmall;
 
-                if (diferenciaSmall.sqrMagnitude < sqrDetectionRadius)
+                if (diferenciaSmall.sqrMagnitude < childEnemies[i].GetSqrDetectionRadius())
                 {
                     childEnemies[i].EnableHitEffect(hitValue, bulletPos, bulletType);
                     return 1;

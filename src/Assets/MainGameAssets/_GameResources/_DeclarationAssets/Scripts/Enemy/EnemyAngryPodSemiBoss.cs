@@ -328,7 +328,8 @@ public class EnemyAngryPodSemiBoss : BaseEnemy
 		SoundManager.instance.PlaySound (SoundsGame.instance.soundExplosionEnemyBoss);
 
 		//Activate body broken
-		bodyBroken.SetActive (true);
+		if (bodyBroken != null)
+			bodyBroken.SetActive (true);
 	}
 
 	//Play the framgent animation of the pod semiboss
