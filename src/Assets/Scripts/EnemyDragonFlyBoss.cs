@@ -237,6 +237,7 @@ public class EnemyDragonFlyBoss : BaseEnemy
         bodyPart2.SetActive(true);
         colliderWings1.SetActive(true);
         colliderWings2.SetActive(true);
+        turretGun.gameObject.SetActive(true);
         renderMesh.localPosition = new Vector3(0, -0.2f, 0);
     }
 
@@ -273,7 +274,7 @@ public class EnemyDragonFlyBoss : BaseEnemy
         EnableExplosionEffectForWing1();
         colliderWings1.SetActive(false);
         TimerManager.StartTimer(0.25f, RemoveDestroyedWing1);
-        TimerManager.StartTimer(1.2f, DisableTheExplosionEffect);
+        TimerManager.StartTimer(1.2f, DisableTheExplosionEffectOfPart, 1);
     }
 
     void PartDestroyed2()
@@ -285,7 +286,7 @@ public class EnemyDragonFlyBoss : BaseEnemy
         EnableExplosionEffectForWing2();
         colliderWings2.SetActive(false);
         TimerManager.StartTimer(0.25f, RemoveDestroyedWing2);
-        TimerManager.StartTimer(1.2f, DisableTheExplosionEffect);
+        TimerManager.StartTimer(1.2f, DisableTheExplosionEffectOfPart, 2);
     }
 
     void RemoveDestroyedWing1()
@@ -484,6 +485,12 @@ public class EnemyDragonFlyBoss : BaseEnemy
         SoundManager.instance.PlaySound(SoundsGame.instance.soundExplosionEnemyBoss);
     }
 
+    void DisableTheExplosionEffectOfPart(TimerCallBackData data)
+    {
+        partDestroyed = (int)data.dataCallback[0];
+        DisableTheExplosionEffect();
+    }
+
     void DisableTheExplosionEffect()
     {
         switch (partDestroyed)
@@ -556,7 +563,7 @@ public class EnemyDragonFlyBoss : BaseEnemy
                     RaycastHit hit2 = new RaycastHit();
                     RaycastHit hit3 = new RaycastHit();
 
-                    if (Physics.Raycast(theCollisionRay1, out hit, diff) || Physics.Raycast(theCollisionRay2, out hit2, diff) || Physics.Raycast(theCollisionRay3, out hit3, diff))
+                    if (Physics.Raycast(theCollisionRay1, out hit, diff) | Physics.Raycast(theCollisionRay2, out hit2, diff) | Physics.Raycast(theCollisionRay3, out hit3, diff))
                     {
                         if (hit.transform != null && hit.transform.gameObject.layer == layerPlayer)
                         {
@@ -569,6 +576,10 @@ public class EnemyDragonFlyBoss : BaseEnemy
                         else if (hit3.transform != null && hit3.transform.gameObject.layer == layerPlayer)
                         {
                             SetBeamExplosionOnPosition(hit3.point);
+                        }
+                        else
+                        {
+                            HideBeamExplosion();
                         }
                     }
                     else
