@@ -163,7 +163,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 	}
 	private void ShootChildren(){
 		if (isAlive && totalEnemiesDead<totalInList){
-			int randomChild=Random.Range (0,childEnemies.Count-1);//random access to allow the enemy die and change the shoot sequense
+			int randomChild=Random.Range (0,childEnemies.Count);//random access to allow the enemy die and change the shoot sequense
 			if (childEnemies[randomChild].GetAlive()){
 				childEnemies[randomChild].Shoot(primaryShoot.bulletType);
 				SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyShoot1);
@@ -310,7 +310,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 			if (childEnemies[i].GetAlive()){
 				Vector3 childPosition=new Vector3(childEnemies[i].GetEnemyPosition().x,0,childEnemies[i].GetEnemyPosition().z);
 				Vector3 sqrAB=bulletPos-childPosition;
-				if (sqrAB.sqrMagnitude<sqrDetectionRadius){
+				if (sqrAB.sqrMagnitude<childEnemies[i].GetDetectionRadius()){
 					childEnemies[i].EnableHitEffect (hitValue,bulletPos,bulletType);
 					return 1;
 				}
@@ -384,6 +384,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 		if (thePos.x>0 && thePos.x<0.3f){
 			hitBox.position=new Vector3(tr.position.x-(((thePlayer.GetPlayerPosition().y-tr.position.y))*offsetValue),thePlayer.GetPlayerPosition().y,tr.position.z-(thePos.x+0.95f));
 		}else if (thePos.x>0.301 && thePos.x<0.5f){
+			hitBox.position=new Vector3(tr.position.x-(((thePlayer.GetPlayerPosition().y-tr.position.y))*offsetValue),thePlayer.GetPlayerPosition().y,tr.position.z-(thePos.x-0.2f));
 		}else if (thePos.x>0.502 && thePos.x<0.61f){
 			hitBox.position=new Vector3(tr.position.x-(((thePlayer.GetPlayerPosition().y-tr.position.y))*offsetValue),thePlayer.GetPlayerPosition().y,tr.position.z+0.45f);
 		}else if (thePos.x>0.61 && thePos.x<0.71f){

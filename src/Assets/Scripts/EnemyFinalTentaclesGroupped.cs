@@ -38,6 +38,8 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour,IGroundEnemy{
 	private bool isAlive;
 	private bool maxQualitySettings;
 	private GameObject battleshipParentGO;
+	private Transform parentTR;
+	private Vector3 initialPositionOnParent;
 	private int tagID;
 	
 	private MaterialPropertyBlock materialProperty=new MaterialPropertyBlock();
@@ -77,6 +79,8 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour,IGroundEnemy{
 	
 	void Awake () {
 		thisTR=transform;
+		parentTR=thisTR.parent;
+		initialPositionOnParent=thisTR.localPosition;
 		healthEnemy=GetComponent<Health>();
 	}
 	
@@ -143,6 +147,8 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour,IGroundEnemy{
 		}
 		turretDestroyed.SetActive(false);
 		renderMesh.gameObject.SetActive(true);
+		thisTR.parent=parentTR;
+		thisTR.localPosition=initialPositionOnParent;
 	}
 	
 	public void ActivateEnemy(BulletRootManager bulletMngr){
