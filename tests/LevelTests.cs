@@ -248,10 +248,48 @@ public class LevelTests : Harness
 	}
 
 	[Fact]
+	public void EachTipOfTheFinalTentaclesFiresAndADeadTipIsBackOnItsTentacleAfterARestart()
+	{
+		StartLevel(12);
+		PlayUntilSeen<EnemyFinalTentacles>(t => t.GetEnemyAlive() && OnScreen(t.transform));
+		EnemyFinalTentacles[] tentacles = UnityEngine.Object.FindObjectsOfType<EnemyFinalTentacles>();
+		// each tip's gun flash, left on once it has fired
+		foreach (EnemyFinalTentaclesGroupped tip in tentacles.SelectMany(t => t.childEnemies))
+		{
+			GameObject flash = new GameObject("Flash");
+			flash.AddComponent<MeshRenderer>();
+			tip.muzzleFlash = flash.AddComponent<MuzzleFlash>();
+			tip.muzzleFlash.flashTime = 1000;
+		}
+		pilot.PlayUntil("never", 20);
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Contains(tentacles, t => t.childEnemies[i].muzzleFlash.GetComponent<MeshRenderer>().enabled);
+		}
+		EnemyFinalTentacles tentacle = tentacles.First(t => t.childEnemies[0].GetAlive());
+		Transform dead = tentacle.childEnemies[0].transform;
+		Vector3 place = dead.localPosition;
+		dead.GetComponent<Health>().RemoveHealth(1000);
+		pilot.Do("wait 1");
+		tentacle.RestartEnemy();	// as a restart after a game over does to every ground target
+		Assert.Same(tentacle.transform, dead.parent);
+		Assert.Equal(place, dead.localPosition);
+	}
+
+	[Fact]
 	public void Level12TheOctopusRisesAttacksWithRayTentaclesAndFishAndDiesThenTheGameEnds()
 	{
 		StartLevel(12);
+		int sweeping = 0, longest = 0;
+		pilot.Watch = () =>
+		{
+			Watch();
+			EnemyOctopus octopus = UnityEngine.Object.FindObjectsOfType<EnemyOctopus>().FirstOrDefault(o => o.GetEnemyAlive());
+			sweeping = octopus != null && !octopus.megaRay.activeSelf && LeanTween.isTweening(octopus.turretGun.gameObject) ? sweeping + 1 : 0;
+			longest = Math.Max(longest, sweeping);
+		};
 		string log = PlayToTheEnd(12);
+		Assert.True(longest <= 5, "the head's gun turned on for " + longest / 2.0 + " s with its ray off");
 		Assert.Contains("killed", enemies["EnemyFinalTentacles"]);
 		Assert.Contains("descriptionSpeechLabel: \"Your journey ends here, little ship.\"", log);
 		Assert.Contains("soundMegaRay", log);

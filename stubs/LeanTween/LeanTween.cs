@@ -52,6 +52,9 @@ public static class LeanTween
 
 	public static void resume(GameObject go) { foreach (LTDescr d in tweens) if (d.target == go) d.paused = false; }
 
+	/// <summary>Ends the object's tweens where they stand, without their onComplete.</summary>
+	public static void cancel(GameObject go) { foreach (LTDescr d in tweens) if (d.target == go) d.done = true; }
+
 	static LTDescr Add(GameObject go, LTDescr.Kind kind, Vector3 to, float time)
 	{
 		EnsureRunner();

@@ -688,13 +688,13 @@ public class EnemyOctopus : BaseEnemy
                         theCollisionRay2.direction = -turretGun.right;
                         theCollisionRay3.direction = -turretGun.right;
 
-                        theCollisionRay1.origin = new Vector3(megaRay.transform.position.x, thePlayer.GetPlayerPosition().y, megaRay.transform.position.z + 0.45f);
+                        theCollisionRay1.origin = new Vector3(megaRay.transform.position.x, thePlayer.GetPlayerPosition().y, megaRay.transform.position.z);
                         theCollisionRay2.origin = new Vector3(megaRay.transform.position.x, thePlayer.GetPlayerPosition().y, megaRay.transform.position.z + 0.45f);
                         theCollisionRay3.origin = new Vector3(megaRay.transform.position.x, thePlayer.GetPlayerPosition().y, megaRay.transform.position.z - 0.4f);
 
                         float rayMaxDistance = 40f;
 
-                        if (Physics.Raycast(theCollisionRay1, out hit1, rayMaxDistance) || Physics.Raycast(theCollisionRay2, out hit2, rayMaxDistance) || Physics.Raycast(theCollisionRay3, out hit3, rayMaxDistance))
+                        if (Physics.Raycast(theCollisionRay1, out hit1, rayMaxDistance) | Physics.Raycast(theCollisionRay2, out hit2, rayMaxDistance) | Physics.Raycast(theCollisionRay3, out hit3, rayMaxDistance))
                         {
                             if (hit1.transform != null && hit1.transform.gameObject.layer == layerPlayer)
                             {
@@ -707,6 +707,10 @@ public class EnemyOctopus : BaseEnemy
                             else if (hit3.transform != null && hit3.transform.gameObject.layer == layerPlayer)
                             {
                                 SetBeamExplosionOnPosition(hit3.point);
+                            }
+                            else
+                            {
+                                HideBeamExplosion();
                             }
                         }
                         else
@@ -830,6 +834,7 @@ public class EnemyOctopus : BaseEnemy
         SoundManager.instance.StopSound(soundEvilLaugh);
         NGUITools.SetActive(megaRay, false);
         NGUITools.SetActive(beamExplosion, false);
+        LeanTween.cancel(turretGun.gameObject);
 
         if (isAlive)
         {
