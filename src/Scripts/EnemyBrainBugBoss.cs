@@ -512,7 +512,7 @@ public class EnemyBrainBugBoss : BaseEnemy
 
     private void EnableDeathEffect()
     {
-        ExplosionsManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, bodyHitableParts[0].transform.localPosition,
+        ExplosionsManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, bodyHitableParts[0].transform.position,
             movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false);
     }
 

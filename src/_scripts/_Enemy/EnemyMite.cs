@@ -194,7 +194,6 @@ public class EnemyMite : BaseEnemy {
 			private void SecondaryShoot(){
 				if( enemyIsActive ){
 					usingSecondaryShoot = true;
-					firstSecondaryAttackWithFullRotation = !firstSecondaryAttackWithFullRotation;
 					
 					if( firstSecondaryAttackWithFullRotation ){
 						LeanTween.rotateAroundLocal( tr.gameObject, Vector3.up, 360, 2f ).setRepeat(2).setOnComplete( EndSecondaryAttackCallback);
@@ -207,6 +206,7 @@ public class EnemyMite : BaseEnemy {
 						primaryShoot.shotsPerRound = 8;
 						primaryShoot.ShootProcess();
 					}
+					firstSecondaryAttackWithFullRotation = !firstSecondaryAttackWithFullRotation;
 				}
 			}
 			

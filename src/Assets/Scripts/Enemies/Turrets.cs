@@ -93,6 +93,7 @@ public class Turrets : BaseEnemy, IGroundBrokenEnemies
             healthEnemy.RestoreHealth();
         }
         DisableCollider();
+        explosionAnimation.gameObject.SetActive(false);
         isAlive = false;
         nextShot = 0;
     }
@@ -247,7 +248,10 @@ public class Turrets : BaseEnemy, IGroundBrokenEnemies
                 }
             }
             // rotate torret towards player
-            turretTransformGun.rotation = Quaternion.RotateTowards(turretTransformGun.rotation, rotate, turretRotationSpeed * Time.deltaTime); 
+            if (rotateTurretToPlayer)
+            {
+                turretTransformGun.rotation = Quaternion.RotateTowards(turretTransformGun.rotation, rotate, turretRotationSpeed * Time.deltaTime); 
+            }
 			shootingPointTransform1.rotation = Quaternion.RotateTowards (shootingPointTransform1.rotation, rotateShootingPoint1, turretRotationSpeed * Time.deltaTime);  
 			shootingPointTransform2.rotation = Quaternion.RotateTowards (shootingPointTransform2.rotation, rotateShootingPoint2, turretRotationSpeed * Time.deltaTime);  
 		}

@@ -177,7 +177,7 @@ public class EnemyDragonFly : BaseEnemy {
 		EnableExplosionEffectForWing1();
 		colliderWings1.SetActive(false);
 		TimerManager.StartTimer(0.25f, RemoveDestroyedWing1);
-		TimerManager.StartTimer(1.2f, DisableTheExplosionEffect);
+		TimerManager.StartTimer(1.2f, DisableTheExplosionEffectOfPart, 1);
 	}
 
 	void PartDestroyed2(){
@@ -185,7 +185,7 @@ public class EnemyDragonFly : BaseEnemy {
 		EnableExplosionEffectForWing2();
 		colliderWings2.SetActive(false);
 		TimerManager.StartTimer(0.25f, RemoveDestroyedWing2);
-		TimerManager.StartTimer(1.2f, DisableTheExplosionEffect);
+		TimerManager.StartTimer(1.2f, DisableTheExplosionEffectOfPart, 2);
 	}
 
 	void RemoveDestroyedWing1(){
@@ -324,6 +324,11 @@ public class EnemyDragonFly : BaseEnemy {
 	void EnableExplosionEffectForBody(){
 		ExplosionsManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, tr.position, movements.assignedPathWP.GetNextWaypointByID(movements.currentWaypoint).position, movements.initialSpeed, false );
 		SoundManager.instance.PlaySound( SoundsGame.instance.soundExplosionEnemyBoss );
+	}
+
+	void DisableTheExplosionEffectOfPart(TimerCallBackData data){
+		partDestroyed = (int)data.dataCallback[0];
+		DisableTheExplosionEffect();
 	}
 
 	void DisableTheExplosionEffect(){

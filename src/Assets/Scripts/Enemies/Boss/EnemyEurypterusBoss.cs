@@ -148,6 +148,8 @@ public class EnemyEurypterusBoss : BaseEnemy {
 	{
 		base.RestartEnemy();
 		renderMesh.localPosition = Vector3.zero;
+		ghostCopyTR1.localPosition = Vector3.zero;
+		ghostCopyTR2.localPosition = Vector3.zero;
 		movements.ResetValues();
 		DisableTheExplosionEffect();
 		body1Part1.SetActive(true);
@@ -177,6 +179,11 @@ public class EnemyEurypterusBoss : BaseEnemy {
 	{
 		EnableDeathEffect();
 		enemyIsActive = false;
+		TimerManager.StopTimer(CalculateShootShip2);
+		TimerManager.StopTimer(CalculateShootShip3);
+		TimerManager.StopTimer(ShootShip1);
+		TimerManager.StopTimer(ShootShip2);
+		TimerManager.StopTimer(ShootShip3);
         PlayExplosionAnimation();
 		isAlive = false;
 	}

@@ -311,23 +311,23 @@ public class EnemyBrainBugAlone : BaseEnemy, IGroundBrainBug
         {
             hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * multiply), 0, tr.position.z - (thePos.x + 0.3f));
         }
-        else if (thePos.x > 0.3f && thePos.x < 0.5f)
+        else if (thePos.x >= 0.3f && thePos.x < 0.5f)
         {
             hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * multiply), 0, tr.position.z - thePos.x);
         }
-        else if (thePos.x > 0.502f && thePos.x < 0.61f)
+        else if (thePos.x >= 0.5f && thePos.x < 0.61f)
         {
             hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * multiply), 0, tr.position.z);
         }
-        else if (thePos.x > 0.61f && thePos.x < 0.81f)
+        else if (thePos.x >= 0.61f && thePos.x < 0.81f)
         {
             hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * multiply), 0, tr.position.z + (thePos.x - 0.1f));
         }
-        else if (thePos.x > 0.81f && thePos.x < 0.91f)
+        else if (thePos.x >= 0.81f && thePos.x < 0.91f)
         {
             hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * multiply), 0, tr.position.z + (thePos.x - 0.25f));
         }
-        else if (thePos.x > 0.91f)
+        else if (thePos.x >= 0.91f)
         {
             hitBox.position = new Vector3(tr.position.x - ((thePlayer.GetPlayerPosition().y - tr.position.y) * multiply), 0, tr.position.z + (thePos.x - 0.3f));
         }

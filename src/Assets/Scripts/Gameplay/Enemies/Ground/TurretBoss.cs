@@ -351,7 +351,9 @@ public class TurretBoss : BaseEnemy {
 			}
 
 			// Update the turret rotation.
-			turretTransformGun.rotation = Quaternion.RotateTowards( turretTransformGun.rotation, rotate, turretRotationSpeed * Time.deltaTime );
+			if ( rotateTurretToPlayer ) {
+				turretTransformGun.rotation = Quaternion.RotateTowards( turretTransformGun.rotation, rotate, turretRotationSpeed * Time.deltaTime );
+			}
 		}
 	}
 
