@@ -173,6 +173,19 @@ public class LevelTests : Harness
 	}
 
 	[Fact]
+	public void Level4AGroundTargetDyingWhileTheWormFightsDoesNotEndTheLevel()
+	{
+		StartLevel(4);
+		pilot.PlayUntil("You'll pay for this, worm!", 600);
+		GroundEnemyManager ground = UnityEngine.Object.FindObjectOfType<GroundEnemyManager>();
+		BetterList<BaseEnemy> alive = ground.ReturnEnemiesSortedAlive(), targets = ground.ReturnGroundTargetsList();
+		Assert.Contains(alive.buffer.Take(alive.size), e => e is EnemyWorm);
+		// an ordinary ground target is shot down while the worm is out
+		targets.buffer.Take(targets.size).First(e => !e.GetIsBoss()).EnemyDead();
+		Assert.False(pilot.PlayUntil("The giant worm is dead", 5));
+	}
+
+	[Fact]
 	public void Level8TheBrainsFallThenTheBrainBugComesWithItsShieldShipsAndLegsAndDies()
 	{
 		StartLevel(8);

@@ -335,7 +335,7 @@ public class GroundEnemyManager : MonoBehaviour
 			}
 		}
 
-		if (bossGroundSpawnned)
+		if (bossGroundSpawnned && theEnemy.GetIsBoss())
 		{
 			if (E_EvntGroundLevelBossDestroyed != null)
 			{
