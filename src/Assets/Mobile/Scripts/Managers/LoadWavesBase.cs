@@ -50,7 +50,7 @@ public class LoadWavesBase
                 datosEnemigos.enemyIDs.Add(0);
                 if (prefabsGroundHastable.ContainsKey("PathWaypoints"))
                 {
-                    if (prefabsGroundHastable["PathWaypoints"].ToString() != "0")
+                    if (prefabsGroundHastable["PathWaypoints"].ToString() != "0" && datosEnemigos.PathWaypoints != null)
                     {
                         GameObject pathObject = GameObject.Find(prefabsGroundHastable["PathWaypoints"].ToString());
                         if (pathObject != null)
