@@ -96,6 +96,16 @@ public class GameRulesTests : Harness
 		Assert.Contains("Big contact ahead!", PlayUntil("Big contact ahead!"));
 	}
 
+	[Fact]
+	public void WavesWithNoNextPathInASingleAirPathSceneAreSkippedAndTheBossComes()
+	{
+		Boot(ToLevelList.Concat(new[] { "click Level1", "wait 10" }).ToArray());
+		List<PathWaveData> paths = Object.FindObjectOfType<WaveManager>().pathList;
+		paths.RemoveRange(1, paths.Count - 1);
+		Play("click ButtonSkipDialog", "click ButtonSkipDialog", "click ButtonSkipDialog");
+		Assert.Contains("Big contact ahead!", PlayUntil("Big contact ahead!"));
+	}
+
 	/// <summary>Hits the player until it loses a life (a hit counts once it is out of the intro and its last hit flash).</summary>
 	void LoseALife(PlayerManager player)
 	{

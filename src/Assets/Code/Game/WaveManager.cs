@@ -798,6 +798,8 @@ public class WaveManager : MonoBehaviour {
             {
                 waveBossLaunched = false;
                 selectedFreePahtID = -1;
+                wavesObj.waveDataList[currentActiveWaveID].waveReadyForLaunch = false;
+                currentActiveWaveID += 1;
                 TimerManager.StartTimer(0.5f,LaunchWavesInterval);
             }
             
