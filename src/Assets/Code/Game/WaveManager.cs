@@ -398,7 +398,7 @@ public class WaveManager : MonoBehaviour {
                     theEnemiesPool[iii].setDelegateEnemyDead(null);
 					theEnemiesPool[iii].setDelegateEnemyDead(BossKilled);
 					theEnemiesPool[iii].AssignPath(wavesObj.waveDataList[0].PathWaypoints[pathCounter], 99999);
-                    if (pathCounter < pathArraySize)
+                    if (pathCounter < pathArraySize - 1)
                     {
                         pathCounter++;
                     }
@@ -685,13 +685,13 @@ public class WaveManager : MonoBehaviour {
             if( wavePosition != -1)
             {
                 int timer = 0;
+                int pathCounter = 0;
                 for (int i = 0; i < wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab.size; i++)
                 {
                     wavesObj.waveDataList[currentActiveWaveID].enemyDead += wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
                     int doLoop = wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
 
                     // we also count the path size so we can spawn a wave on several sub paths
-                    int pathCounter = 0;
                     int pathArraySize = 0;
                     if (wavesObj.waveDataList[currentActiveWaveID].PathWaypoints != null)
                         pathArraySize = wavesObj.waveDataList[currentActiveWaveID].PathWaypoints.size;
@@ -724,7 +724,7 @@ public class WaveManager : MonoBehaviour {
                             ++timer;
                         }
                     }
-                    if (pathCounter < pathArraySize)
+                    if (pathCounter < pathArraySize - 1)
                     {
                         pathCounter++;
                     }
