@@ -529,7 +529,7 @@ public class WaveManager : MonoBehaviour {
                 semiBossespathList[index].waveIsNotUsed = false;
                 return index;
             }
-        } while (semiBossespathList[index].waveIsNotUsed == true);
+        } while (semiBossespathList[index].waveIsNotUsed == false && semiBossespathList.Count > 1);
         return index;
 
     }
@@ -575,7 +575,7 @@ public class WaveManager : MonoBehaviour {
                 for ( int i = 0; i < (pathList.Count - 1); ++i)
                 {
                     randomWaveObject = UnityEngine.Random.Range(0, pathList.Count);
-                    if ((selectedFreePahtID != pathList[randomWaveObject].pathID - 1 ) && randomWaveObject != (pathList[randomWaveObject].notAllowedPathID - 1))
+                    if ((selectedFreePahtID != pathList[randomWaveObject].pathID - 1 ) && randomWaveObject != (pathList[selectedFreePahtID].notAllowedPathID - 1))
                     {
                         return randomWaveObject;
                     }
@@ -730,7 +730,7 @@ public class WaveManager : MonoBehaviour {
                     }
                     
                 }
-                selectedFreePahtID = wavePosition;
+                selectedFreePahtID = wavesObj.waveDataList[currentActiveWaveID].EnemyIsABoss ? -1 : wavePosition;
                 if( CheckIntervalFinishedWaves() == false)
                 {
                     float extraWaitTime = GetLastSpawnTime(currentActiveWaveID);
