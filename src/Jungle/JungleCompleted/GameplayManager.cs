@@ -544,6 +544,7 @@ public class GameplayManager : MonoBehaviour
 				dialogFinished = false;
 				bossReady = false;
 				scrollLevel4Finished = false;
+				scrollLevelStopped = false;
 				isStartingLevel = false;
 				isMidLevel = false;
 				isEndLevel = false;
