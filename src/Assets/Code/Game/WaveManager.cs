@@ -398,7 +398,7 @@ public class WaveManager : MonoBehaviour {
                     theEnemiesPool[iii].setDelegateEnemyDead(null);
 					theEnemiesPool[iii].setDelegateEnemyDead(BossKilled);
 					theEnemiesPool[iii].AssignPath(wavesObj.waveDataList[0].PathWaypoints[pathCounter], 99999);
-                    if (pathCounter < pathArraySize)
+                    if (pathCounter < pathArraySize - 1)
                     {
                         pathCounter++;
                     }
@@ -529,7 +529,7 @@ public class WaveManager : MonoBehaviour {
                 semiBossespathList[index].waveIsNotUsed = false;
                 return index;
             }
-        } while (semiBossespathList[index].waveIsNotUsed == true);
+        } while (semiBossespathList[index].waveIsNotUsed == false && semiBossespathList.Count > 1);
         return index;
 
     }
@@ -575,7 +575,7 @@ public class WaveManager : MonoBehaviour {
                 for ( int i = 0; i < (pathList.Count - 1); ++i)
                 {
                     randomWaveObject = UnityEngine.Random.Range(0, pathList.Count);
-                    if ((selectedFreePahtID != pathList[randomWaveObject].pathID - 1 ) && randomWaveObject != (pathList[randomWaveObject].notAllowedPathID - 1))
+                    if ((selectedFreePahtID != pathList[randomWaveObject].pathID - 1 ) && randomWaveObject != (pathList[selectedFreePahtID].notAllowedPathID - 1))
                     {
                         return randomWaveObject;
                     }
@@ -685,13 +685,13 @@ public class WaveManager : MonoBehaviour {
             if( wavePosition != -1)
             {
                 int timer = 0;
+                int pathCounter = 0;
                 for (int i = 0; i < wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab.size; i++)
                 {
                     wavesObj.waveDataList[currentActiveWaveID].enemyDead += wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
                     int doLoop = wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
 
                     // we also count the path size so we can spawn a wave on several sub paths
-                    int pathCounter = 0;
                     int pathArraySize = 0;
                     if (wavesObj.waveDataList[currentActiveWaveID].PathWaypoints != null)
                         pathArraySize = wavesObj.waveDataList[currentActiveWaveID].PathWaypoints.size;
@@ -724,13 +724,13 @@ public class WaveManager : MonoBehaviour {
                             ++timer;
                         }
                     }
-                    if (pathCounter < pathArraySize)
+                    if (pathCounter < pathArraySize - 1)
                     {
                         pathCounter++;
                     }
                     
                 }
-                selectedFreePahtID = wavePosition;
+                selectedFreePahtID = wavesObj.waveDataList[currentActiveWaveID].EnemyIsABoss ? -1 : wavePosition;
                 if( CheckIntervalFinishedWaves() == false)
                 {
                     float extraWaitTime = GetLastSpawnTime(currentActiveWaveID);
@@ -798,6 +798,8 @@ public class WaveManager : MonoBehaviour {
             {
                 waveBossLaunched = false;
                 selectedFreePahtID = -1;
+                wavesObj.waveDataList[currentActiveWaveID].waveReadyForLaunch = false;
+                currentActiveWaveID += 1;
                 TimerManager.StartTimer(0.5f,LaunchWavesInterval);
             }
             
