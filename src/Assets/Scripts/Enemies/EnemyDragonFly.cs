@@ -45,11 +45,11 @@ public class EnemyDragonFly : BaseEnemy {
 		base.Awake();
 		movements = GetComponent<Movements>();
 		
-		movements.EvntShootProcess += new System.Action(ShootProcess);
-		movements.EvntPathCompleted += new System.Action<bool>(PathCompleted);
-		movements.EvntChangeAnimationIdle += new System.Action (ChangeAnimationToIdle);
+		movements.EvntShootProcess += ShootProcess;
+		movements.EvntPathCompleted += PathCompleted;
+		movements.EvntChangeAnimationIdle += ChangeAnimationToIdle;
 		
-		movements.EvntChangeAnimationWalk += new System.Action (ChangeAnimationToWalk);
+		movements.EvntChangeAnimationWalk += ChangeAnimationToWalk;
 	}
 	
 	// Use this for initialization
@@ -65,9 +65,9 @@ public class EnemyDragonFly : BaseEnemy {
 		explosionAnimation["Take 001"].speed = animationSpeed;
 		explosionAnimation.gameObject.SetActive(false);
 		
-		healthBody.setDelegateNoHealth(new Health.EvntNoHealth(PartDestroyedBody));
-		healthPartWings1.setDelegateNoHealth(new Health.EvntNoHealth(PartDestroyed1));
-		healthPartWings2.setDelegateNoHealth(new Health.EvntNoHealth(PartDestroyed2));
+		healthBody.setDelegateNoHealth(PartDestroyedBody);
+		healthPartWings1.setDelegateNoHealth(PartDestroyed1);
+		healthPartWings2.setDelegateNoHealth(PartDestroyed2);
 		
 		DisableAllHitEffects();
 		DisableAllBodyEffects();
@@ -81,11 +81,11 @@ public class EnemyDragonFly : BaseEnemy {
 		materialProperty1 = null;
 		materialProperty2 = null;
 		materialPropertyWhite = null;
-		movements.EvntShootProcess -= new System.Action(ShootProcess);
-		movements.EvntPathCompleted -= new System.Action<bool>(PathCompleted);
-		movements.EvntChangeAnimationIdle -= new System.Action(ChangeAnimationToIdle);
+		movements.EvntShootProcess -= ShootProcess;
+		movements.EvntPathCompleted -= PathCompleted;
+		movements.EvntChangeAnimationIdle -= ChangeAnimationToIdle;
 		
-		movements.EvntChangeAnimationWalk -= new System.Action(ChangeAnimationToWalk);
+		movements.EvntChangeAnimationWalk -= ChangeAnimationToWalk;
 		healthBody.setDelegateNoHealth(null);
 		healthPartWings1.setDelegateNoHealth(null);
 		healthPartWings2.setDelegateNoHealth(null);

@@ -100,10 +100,10 @@ public class EnemyEurypterusBoss : BaseEnemy {
 		base.Awake();
 		movements = GetComponent<Movements>();
 		healthEnemy = GetComponent<Health>();
-		movements.EvntShootProcess += new System.Action(this.ShootProcess);
-        movements.EvntPathCompleted += new System.Action<bool>(this.PathCompleted);
-		movements.EvntChangeAnimationIdle += new System.Action(ChangeAnimationToIdle);
-        movements.EvntChangeAnimationWalk += new System.Action(ChangeAnimationToWalk);
+		movements.EvntShootProcess += this.ShootProcess;
+        movements.EvntPathCompleted += this.PathCompleted;
+		movements.EvntChangeAnimationIdle += ChangeAnimationToIdle;
+        movements.EvntChangeAnimationWalk += ChangeAnimationToWalk;
     }
 
 	public override void Start () {
@@ -127,8 +127,8 @@ public class EnemyEurypterusBoss : BaseEnemy {
 		materialProperty1 = null;
 		materialProperty2 = null;
 		materialPropertyWhite = null;
-	    movements.EvntShootProcess -= new System.Action(this.ShootProcess);
-        movements.EvntPathCompleted -= new System.Action<bool>(this.PathCompleted);
+	    movements.EvntShootProcess -= this.ShootProcess;
+        movements.EvntPathCompleted -= this.PathCompleted;
 		movements.EvntChangeAnimationIdle -= ChangeAnimationToIdle;
         movements.EvntChangeAnimationWalk -= ChangeAnimationToWalk;
 		healthEnemy.setDelegateNoHealth(null);

@@ -72,7 +72,7 @@ public class EnemyTentaclesOctopus : MonoBehaviour {
 		thePlayer = RootGameManager.instance.thePlayer;
 		the3DCamera = Camera.main;
 		explosionAnimation.gameObject.SetActive(false);
-		healthEnemy.setDelegateNoHealth( new Health.EvntNoHealth(EnemyIsDead)); // para asignar el delegado a un evento, lo que conseguimos con esta línea es que cuando se lance el evento, llamemos directamente a la función pasada en el parámetro, de esta forma obtenemos el acceso instantaneo que estabamos buscando
+		healthEnemy.setDelegateNoHealth(EnemyIsDead); // para asignar el delegado a un evento, lo que conseguimos con esta línea es que cuando se lance el evento, llamemos directamente a la función pasada en el parámetro, de esta forma obtenemos el acceso instantaneo que estabamos buscando
 		hitBox.parent = null;
 		hitBox.position = new Vector3(-3000, -2000, -2000);
 	}
@@ -135,7 +135,7 @@ public class EnemyTentaclesOctopus : MonoBehaviour {
 				ExplosionsManager.instance.EnableExplosion(explosionType, timeToDisableExplosion, thisTR.position, thisTR.position, 1f, false);
 			}
 			renderMesh.renderer.SetPropertyBlock(materialProperty);
-			TimerManager.StartTimer(hitTime, new TimerClass.EvntTimerCompleted(ResetHitColor));
+			TimerManager.StartTimer(hitTime, ResetHitColor);
 			
 			SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
 		}
@@ -146,7 +146,7 @@ public class EnemyTentaclesOctopus : MonoBehaviour {
 		if(isAlive) {
 			RemoveHealth(_valueHit);
 			renderMesh.renderer.SetPropertyBlock(materialProperty);
-			TimerManager.StartTimer(hitTime, new TimerClass.EvntTimerCompleted(ResetHitColor));
+			TimerManager.StartTimer(hitTime, ResetHitColor);
 			SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyHitOrganic2);
 		}
 	}
