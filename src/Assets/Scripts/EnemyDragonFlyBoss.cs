@@ -728,8 +728,8 @@ public class EnemyDragonFlyBoss : BaseEnemy
         }
 
         Vector3 newDir = movements.assignedPathWP.GetWaypointByID(nextNode).position - tr.position;
-        Quaternion newRotaE = Quaternion.LookRotation(newDir);
-        tr.rotation = newRotaE;
+        Quaternion newRot = Quaternion.LookRotation(newDir);
+        tr.rotation = newRot;
 
         nextNode = 0;
         movements.ResetValues();

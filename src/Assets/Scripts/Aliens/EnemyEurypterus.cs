@@ -247,9 +247,9 @@ public class EnemyEurypterus : BaseEnemy
                         primaryShoot.ShootProcess();
                     }
     
-                    var playerPosition = thePlayer.GetPlayerPosition() - tr.position;
-                    playerPosition.y = 0;
-                    rotate = Quaternion.LookRotation(playerPosition);
+                    var toPlayer = thePlayer.GetPlayerPosition() - tr.position;
+                    toPlayer.y = 0;
+                    rotate = Quaternion.LookRotation(toPlayer);
                     tr.rotation = Quaternion.RotateTowards(tr.rotation, rotate, rotationSpeed * Time.deltaTime);
                 }
                 if (CheckCollisionWithPlayer(thePlayer.GetPlayerPosition(),tr.position, 1f))
@@ -272,8 +272,8 @@ public class EnemyEurypterus : BaseEnemy
         tr.position = movements.assignedPathWP.GetWaypointByID(currentWaypoint).position;
 
         appearDisappearEffectPS.Play(true);
-        var playerPosition = thePlayer.GetPlayerPosition() - tr.position;
-        var rotationP = Quaternion.LookRotation(playerPosition);
+        var toPlayer = thePlayer.GetPlayerPosition() - tr.position;
+        var rotationP = Quaternion.LookRotation(toPlayer);
         tr.rotation = rotationP;
         LeanTween.scale(renderMesh.gameObject, Vector3.one,1f).setDelay(0.6f).setOnComplete(ActiveShipAfterTweenCallback);
         currentWaypoint++;
@@ -310,8 +310,8 @@ public class EnemyEurypterus : BaseEnemy
             
             for (int i = 0; i < hitpointsBody.Length; i++)
             {
-                var tempPos = new Vector3(hitpointsBody[i].transform.position.x-(thePlayer.GetPlayerPosition().y- hitpointsBody[i].transform.position.y), 0,hitpointsBody[i].transform.position.z);
-                var dist = bulletPos-tempPos;
+                var hitPointPos = new Vector3(hitpointsBody[i].transform.position.x-(thePlayer.GetPlayerPosition().y- hitpointsBody[i].transform.position.y), 0,hitpointsBody[i].transform.position.z);
+                var dist = bulletPos-hitPointPos;
                 if (dist.sqrMagnitude < sqrDetectionRadius)
                 {
                     EnableHitEffect(hitValue, bulletPos, bulletType);
@@ -333,8 +333,8 @@ public class EnemyEurypterus : BaseEnemy
         base.ActivateEnemy();
         renderMesh.localScale = Vector3.zero;
         tr.position = movements.assignedPathWP.GetWaypointByID(currentWaypoint).position;
-        var playerPosition = thePlayer.GetPlayerPosition() - tr.position;
-        var rotationP = Quaternion.LookRotation(playerPosition);
+        var toPlayer = thePlayer.GetPlayerPosition() - tr.position;
+        var rotationP = Quaternion.LookRotation(toPlayer);
         tr.rotation = rotationP;
         movements.ResetValues();
 

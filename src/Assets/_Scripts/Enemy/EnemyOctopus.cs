@@ -188,10 +188,10 @@ public class EnemyOctopus : BaseEnemy
         battleShipObject = GameObject.Find("battleship");
         battleShipFoamObject = GameObject.Find("ship_foam");
 
-        GameObject aux = GameObject.FindWithTag("Level12TileImmersion");
-        animationShip = aux.GetComponent<Animation>();
+        GameObject immersionTile = GameObject.FindWithTag("Level12TileImmersion");
+        animationShip = immersionTile.GetComponent<Animation>();
         animationShip[shipImmersion.name].speed = immersionShipAnimationSpeed;
-        aux = null;
+        immersionTile = null;
 
         hitBox.parent = null;
 
