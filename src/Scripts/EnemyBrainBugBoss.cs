@@ -75,7 +75,7 @@ public class EnemyBrainBugBoss : BaseEnemy
     private int totalDead = 0;
     private bool rotation = false;
 
-    private Vector3 vec1 = Vector3.zero;
+    private Vector3 bulletHitPoint = Vector3.zero;
 
     private void EmptyDelegate()
     {
@@ -291,12 +291,12 @@ public class EnemyBrainBugBoss : BaseEnemy
     {
     }
 
-    private void PartDestroyed(Health obj)
+    private void PartDestroyed(Health partHealth)
     {
         int idDestroyed = -1;
         for (int i = 0; i < healthBodyParts.Length; i++)
         {
-            if (obj.Equals(healthBodyParts[i]))
+            if (partHealth.Equals(healthBodyParts[i]))
             {
                 idDestroyed = i;
                 break;
@@ -579,7 +579,7 @@ public class EnemyBrainBugBoss : BaseEnemy
     {
 
 
-        rotateBodyTween.from = new Vector3(0f, tr.localEulerAngles.y, 0f); ;
+        rotateBodyTween.from = new Vector3(0f, tr.localEulerAngles.y, 0f);
         rotateBodyTween.to = new Vector3(0f, 90f, 0f);
         rotateBodyTween.ResetToBeginning();
         rotateBodyTween.PlayForward();
@@ -698,7 +698,7 @@ public class EnemyBrainBugBoss : BaseEnemy
         {
             E_BrainBugFinishedWalkingBackwards();
         }
-        rotateBodyTween.from = new Vector3(0f, tr.localEulerAngles.y, 0f); ;
+        rotateBodyTween.from = new Vector3(0f, tr.localEulerAngles.y, 0f);
         rotateBodyTween.to = new Vector3(0f, 270f, 0f);
         EventDelegate.Set(rotateBodyTween.onFinished, ActivateAttacksAgainAfterRotationToFacePlayer);
         rotateBodyTween.ResetToBeginning();
@@ -945,7 +945,7 @@ public class EnemyBrainBugBoss : BaseEnemy
 
     public override int CheckBulletCollision(Vector3 bulletPos, int hitValue, _BulletTypes bulletType)
     {
-        vec1 = bulletPos;
+        bulletHitPoint = bulletPos;
 
         if (_brainBugAI == AIBRAINBUG.WalkingBackwards ||
             _brainBugAI == AIBRAINBUG.Fire ||
@@ -953,10 +953,10 @@ public class EnemyBrainBugBoss : BaseEnemy
         {
             for (int i = 1, j = bodyHitableParts.Length; i < j; i++)
             {
-                vec1.y = bodyHitableParts[i].transform.position.y;
-                if (bodyHitableParts[i].collider.bounds.Contains(vec1))
+                bulletHitPoint.y = bodyHitableParts[i].transform.position.y;
+                if (bodyHitableParts[i].collider.bounds.Contains(bulletHitPoint))
                 {
-                    EnablehitInPart(i, hitValue, vec1, bulletType);
+                    EnablehitInPart(i, hitValue, bulletHitPoint, bulletType);
                     return 1;
                 }
             }
@@ -965,19 +965,19 @@ public class EnemyBrainBugBoss : BaseEnemy
         {
             if (!shieldGO.activeSelf)
             {
-                vec1.y = bodyHitableParts[0].transform.position.y;
-                if (bodyHitableParts[0].collider.bounds.Contains(vec1))
+                bulletHitPoint.y = bodyHitableParts[0].transform.position.y;
+                if (bodyHitableParts[0].collider.bounds.Contains(bulletHitPoint))
                 {
-                    EnablehitInPart(0, hitValue, vec1, bulletType);
+                    EnablehitInPart(0, hitValue, bulletHitPoint, bulletType);
                     return 1;
                 }
             }
             else
             {
-                vec1.y = bodyHitableParts[5].transform.position.y;
-                if (bodyHitableParts[5].collider.bounds.Contains(vec1))
+                bulletHitPoint.y = bodyHitableParts[5].transform.position.y;
+                if (bodyHitableParts[5].collider.bounds.Contains(bulletHitPoint))
                 {
-                    EnablehitInPart(5, hitValue, vec1, bulletType);
+                    EnablehitInPart(5, hitValue, bulletHitPoint, bulletType);
                     return 1;
                 }
             }

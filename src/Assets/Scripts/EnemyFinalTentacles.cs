@@ -283,7 +283,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 				if (childEnemies[i].GetAlive()){
 					Vector3 childPosition=new Vector3(childEnemies[i].hitBox.position.x,0,childEnemies[i].hitBox.position.z);
 					Vector3 sqrAB=bulletPos-childPosition;
-					if (sqrAB.sqrMagnitude<childEnemies[i].GetDetectionRadius()){
+					if (sqrAB.sqrMagnitude<childEnemies[i].GetSqrDetectionRadius()){
 						childEnemies[i].EnableHitEffect (hitValue,bulletPos,bulletType);
 						return 1;
 					}
@@ -310,7 +310,7 @@ public class EnemyFinalTentacles : BaseEnemy, IGroundFinalTentacles, IGroundEnem
 			if (childEnemies[i].GetAlive()){
 				Vector3 childPosition=new Vector3(childEnemies[i].GetEnemyPosition().x,0,childEnemies[i].GetEnemyPosition().z);
 				Vector3 sqrAB=bulletPos-childPosition;
-				if (sqrAB.sqrMagnitude<childEnemies[i].GetDetectionRadius()){
+				if (sqrAB.sqrMagnitude<childEnemies[i].GetSqrDetectionRadius()){
 					childEnemies[i].EnableHitEffect (hitValue,bulletPos,bulletType);
 					return 1;
 				}

@@ -65,7 +65,7 @@ public class EnemyFinalTentaclesGroupped : MonoBehaviour,IGroundEnemy{
 		return isAlive;
 	}
 	
-	public float GetDetectionRadius(){
+	public float GetSqrDetectionRadius(){
 		return sqrDetectionRadius;
 	}
 	

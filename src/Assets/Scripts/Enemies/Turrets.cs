@@ -379,21 +379,21 @@ public class Turrets : BaseEnemy, IGroundBrokenEnemies
 
     private void RecalculateColliderBounds()
     {
-        float zPosition = renderMesh.transform.position.x - thePlayer.GetPlayerPosition().x;
+        float distance = renderMesh.transform.position.x - thePlayer.GetPlayerPosition().x;
         float correctionValueX = 0;
-        if (zPosition <= 11.5f)
+        if (distance <= 11.5f)
         {
             correctionValueX = 0.8f;
         }
-        else if (zPosition <= 16.5f)
+        else if (distance <= 16.5f)
         {
             correctionValueX = 0.9f;
         }
-        else if (zPosition <= 22.5f)
+        else if (distance <= 22.5f)
         {
             correctionValueX = 1f;
         }
-        else if (zPosition <= 25.5f)
+        else if (distance <= 25.5f)
         {
             correctionValueX = 1.1f;
         }

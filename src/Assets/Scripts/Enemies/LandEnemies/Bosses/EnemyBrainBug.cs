@@ -246,10 +246,10 @@ public class EnemyBrainBug :  BaseEnemy, IGroundBrokenEnemies, IGroundEnemyParen
     {
         if (isAlive && totalEnemiesDead < totalInList)
         {
-            int posi = UnityEngine.Random.Range(0, childEnemies.Count);
-            if (childEnemies[posi].GetAlive())
+            int randomChild = UnityEngine.Random.Range(0, childEnemies.Count);
+            if (childEnemies[randomChild].GetAlive())
             {
-                childEnemies[posi].Shoot(primaryShoot.bulletType);
+                childEnemies[randomChild].Shoot(primaryShoot.bulletType);
                 SoundManager.instance.PlaySound(SoundsGame.instance.soundEnemyShoot1);
             }
         }

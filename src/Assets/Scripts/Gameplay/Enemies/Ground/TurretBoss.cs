@@ -434,8 +434,8 @@ public class TurretBoss : BaseEnemy {
 			// If the child is alive.
 			if ( childEnemies [ i ].GetAlive () ) {
 				// Optimization of > variables.
-				Vector3 tr = new Vector3 ( childEnemies [ i ].hitBox.position.x, 0, childEnemies [ i ].hitBox.position.z );
-				Vector3 tempVector = bulletPos - tr;
+				Vector3 childPos = new Vector3 ( childEnemies [ i ].hitBox.position.x, 0, childEnemies [ i ].hitBox.position.z );
+				Vector3 tempVector = bulletPos - childPos;
 				if ( tempVector.sqrMagnitude < sqrDetectionRadius ) {
 					// Active the hit effect of the child.
 					childEnemies [ i ].EnableHitEffect ( hitValue, bulletPos, bulletType );
@@ -447,8 +447,8 @@ public class TurretBoss : BaseEnemy {
 		}
 		
 		// Calculate the distance beetween the bullet and this object collision, only one of them mesh like ( when shield is off ).
-		Vector3 tr2 = new Vector3 ( hitBox.position.x, 0, hitBox.position.z );
-		Vector3 tempVector2 = bulletPos - tr2;
+		Vector3 bodyPos = new Vector3 ( hitBox.position.x, 0, hitBox.position.z );
+		Vector3 tempVector2 = bulletPos - bodyPos;
 		
 		// If the bullet is inside the enemy collision.
 		if ( tempVector2.sqrMagnitude < sqrDetectionRadius ) {
@@ -470,8 +470,8 @@ public class TurretBoss : BaseEnemy {
 		bulletPos.y = 0;
 
 		// Calculate the distance between the bullet and the enemy collision.
-		Vector3 tr = new Vector3 ( this.tr.position.x, 0, this.tr.position.z );
-		Vector3 tempVector = bulletPos - tr;
+		Vector3 enemyPos = new Vector3 ( tr.position.x, 0, tr.position.z );
+		Vector3 tempVector = bulletPos - enemyPos;
 
 		// If the bullet is inside the enemy collision.
 		if ( tempVector.sqrMagnitude < sqrDetectionRadius ) {
