@@ -267,73 +267,73 @@ public class EnemyTentacles : BaseEnemy, IGroundBrokenEnemies, IGroundEnemyParen
 
 	void RecalculateColliderBounds(ref Vector3 thePos){
 		
-		float tempPosition = tr.position.x - thePlayer.GetPlayerPosition().x;
+		float distance = tr.position.x - thePlayer.GetPlayerPosition().x;
 		float multiplyValue = 0;
 
-		if(tempPosition <= 7.5f){
+		if(distance <= 7.5f){
 			multiplyValue = 0.3f;
 		}
-		else if(tempPosition <= 8.5f){
+		else if(distance <= 8.5f){
 			multiplyValue = 0.4f;
 		}
-		else if(tempPosition <= 11.5f){
+		else if(distance <= 11.5f){
 			multiplyValue = 0.5f;
 		}
-		else if(tempPosition <= 12.5f){
+		else if(distance <= 12.5f){
 			multiplyValue = 0.55f;
 		}
-		else if(tempPosition <= 13.5f){
+		else if(distance <= 13.5f){
 			multiplyValue = 0.6f;
 		}
-		else if(tempPosition <= 14.5f){
+		else if(distance <= 14.5f){
 			multiplyValue = 0.65f;
 		}
-		else if(tempPosition <= 15.5f){
+		else if(distance <= 15.5f){
 			multiplyValue = 0.7f;
 		}
-		else if(tempPosition <= 16.5f){
+		else if(distance <= 16.5f){
 			multiplyValue = 0.75f;
 		}
-		else if(tempPosition <= 18.5f){
+		else if(distance <= 18.5f){
 			multiplyValue = 0.8f;
 		}
-		else if(tempPosition <= 20.5f){
+		else if(distance <= 20.5f){
 			multiplyValue = 0.85f;
 		}
-		else if(tempPosition <= 22.5f){
+		else if(distance <= 22.5f){
 			multiplyValue = 0.9f;
 		}
-		else if(tempPosition <= 25.5f){
+		else if(distance <= 25.5f){
 			multiplyValue = 1f;
 		}
-		else if(tempPosition <= 29.5f){
+		else if(distance <= 29.5f){
 			multiplyValue = 1.1f;
 		}
-		else if(tempPosition <= 31.5f){
+		else if(distance <= 31.5f){
 			multiplyValue = 1.15f;
 		}
-		else if(tempPosition <= 32.5f){
+		else if(distance <= 32.5f){
 			multiplyValue = 1.2f;
 		}
-		else if(tempPosition <= 33.5f){
+		else if(distance <= 33.5f){
 			multiplyValue = 1.25f;
 		}
-		else if(tempPosition <= 35.5f){
+		else if(distance <= 35.5f){
 			multiplyValue = 1.27f;
 		}
-		else if(tempPosition <= 36.5f){
+		else if(distance <= 36.5f){
 			multiplyValue = 1.3f;
 		}
-		else if(tempPosition <= 37.5f){
+		else if(distance <= 37.5f){
 			multiplyValue = 1.35f;
 		}
-		else if(tempPosition <= 38.5f){
+		else if(distance <= 38.5f){
 			multiplyValue = 1.4f;
 		}
-		else if(tempPosition <= 39.5f){
+		else if(distance <= 39.5f){
 			multiplyValue = 1.45f;
 		}
-		else if(tempPosition > 39.5f){
+		else if(distance > 39.5f){
 			multiplyValue = 1.55f;
 		}
 		else{

@@ -269,23 +269,23 @@ public class EnemyTentaclesGroupped : MonoBehaviour, IGroundEnemy {
 
 	void RecalculateColliderBounds(ref Vector3 thePos){
 		
-		float tempPosition = thisTR.position.x - RootGameManager.instance.thePlayer.GetPlayerPosition().x;
+		float distance = thisTR.position.x - RootGameManager.instance.thePlayer.GetPlayerPosition().x;
 
 		float multiplyValue = 0;
 
-		if(tempPosition <= 8.5f){
+		if(distance <= 8.5f){
 			multiplyValue = 0.5f;
 		}
-		else if(tempPosition <= 11.5f){
+		else if(distance <= 11.5f){
 			multiplyValue = 0.7f;
 		}
-		else if(tempPosition <= 16.5f){
+		else if(distance <= 16.5f){
 			multiplyValue = 0.8f;
 		}
-		else if(tempPosition <= 22.5f){
+		else if(distance <= 22.5f){
 			multiplyValue = 0.9f;
 		}
-		else if(tempPosition <= 25.5f){
+		else if(distance <= 25.5f){
 			multiplyValue = 1f;
 		}
 		else{

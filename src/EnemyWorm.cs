@@ -241,7 +241,7 @@ public GameObject				particleDust;
 		targetPostion2.y=0;
 		greenShipForCinematics.transform.rotation=Quaternion.LookRotation(targetPostion2);
 		greenShipTween.from=greenShipForCinematics.transform.position;
-		greenShipTween.to=new Vector3(listHoles[farthestHoleID].transform.position.x,0,listHoles[farthestHoleID].transform.position.z);;
+		greenShipTween.to=new Vector3(listHoles[farthestHoleID].transform.position.x,0,listHoles[farthestHoleID].transform.position.z);
 		greenShipTween.ResetToBeginning();
 		greenShipTween.PlayForward();
 		
@@ -483,22 +483,22 @@ public GameObject				particleDust;
 		
 	}
 
-	private void HideAllPartsExceptHead(bool _show)
+	private void HideAllPartsExceptHead(bool _hide)
 	{
   		for (int i=1;i<_totalInList;i++)
 		{
-            childEnemies[i].ActivePart(!_show);
+            childEnemies[i].ActivePart(!_hide);
 		}	
 	}
-    private void HideHeadShadow(bool _show)
+    private void HideHeadShadow(bool _hide)
     {
-        childEnemies[0].shadowEnemy.DisableShadow(_show);
+        childEnemies[0].shadowEnemy.DisableShadow(_hide);
     }
-	private void HideShadows(bool _show)
+	private void HideShadows(bool _hide)
 	{
   		for (int i=0;i<_totalInList;i++)
 		{
-            childEnemies[i].shadowEnemy.DisableShadow(_show);
+            childEnemies[i].shadowEnemy.DisableShadow(_hide);
 		}
 	}
 	

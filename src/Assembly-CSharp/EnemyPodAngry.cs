@@ -118,23 +118,23 @@ public class EnemyPodAngry : BaseEnemy, IGroundBrokenEnemies {
 	public override void EnableHitEffect (int _valueHit) {
 		if(isAlive){
 			RemoveHealth (_valueHit);
-			float tempHealth = (float)healthEnemy.GetHealth () / (float)healthEnemy.GetMaxHealth ();
-			if(tempHealth < 0.8f && totalPartsDestroyed == 0){
+			float percent = (float)healthEnemy.GetHealth () / (float)healthEnemy.GetMaxHealth ();
+			if(percent < 0.8f && totalPartsDestroyed == 0){
 				totalPartsDestroyed += 1;
 				tentacle1.SetActive (false);
 				PlayExplosionAnimation (1);
 			}
-			if(tempHealth < 0.6f && totalPartsDestroyed == 1){
+			if(percent < 0.6f && totalPartsDestroyed == 1){
 				totalPartsDestroyed += 1;
 				tentacle2.SetActive (false);
 				PlayExplosionAnimation (2);
 			}
-			if(tempHealth < 0.4f && totalPartsDestroyed == 2){
+			if(percent < 0.4f && totalPartsDestroyed == 2){
 				totalPartsDestroyed += 1;
 				tentacle3.SetActive (false);
 				PlayExplosionAnimation (3);
 			}
-			if(tempHealth < 0.2f && totalPartsDestroyed == 3){
+			if(percent < 0.2f && totalPartsDestroyed == 3){
 				totalPartsDestroyed += 1;
 				tentacle4.SetActive (false);
 				PlayExplosionAnimation (4);
@@ -145,20 +145,20 @@ public class EnemyPodAngry : BaseEnemy, IGroundBrokenEnemies {
 	public override void EnableHitEffect (int _valueHit, Vector3 pos, _BulletTypes bulletType) {
 		if(isAlive && healthEnemy != null){
 			RemoveHealth (_valueHit);
-			float tempHealth = (float)healthEnemy.GetHealth () / (float)healthEnemy.GetMaxHealth ();
-			if(tempHealth < 0.8f && totalPartsDestroyed == 0){
+			float percent = (float)healthEnemy.GetHealth () / (float)healthEnemy.GetMaxHealth ();
+			if(percent < 0.8f && totalPartsDestroyed == 0){
 				totalPartsDestroyed += 1;
 				tentacle1.SetActive (false);
 				PlayExplosionAnimation (1);
-			}else if(tempHealth < 0.6f && totalPartsDestroyed == 1){
+			}else if(percent < 0.6f && totalPartsDestroyed == 1){
 				totalPartsDestroyed += 1;
 				tentacle2.SetActive (false);
 				PlayExplosionAnimation (2);
-			}else if(tempHealth < 0.4f && totalPartsDestroyed == 2){
+			}else if(percent < 0.4f && totalPartsDestroyed == 2){
 				totalPartsDestroyed += 1;
 				tentacle3.SetActive (false);
 				PlayExplosionAnimation (3);
-			}else if(tempHealth < 0.2f && totalPartsDestroyed == 3){
+			}else if(percent < 0.2f && totalPartsDestroyed == 3){
 				totalPartsDestroyed += 1;
 				tentacle4.SetActive (false);
 				PlayExplosionAnimation (4);
