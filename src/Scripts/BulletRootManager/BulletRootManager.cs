@@ -357,11 +357,11 @@ public class BulletRootManager : MonoBehaviour
             newBullet.healthBullet = bulletsDefinitions.bulletDefinitionsList[idBullet].healthBullet;
             newBullet.uniqueID = uniqueidBulletBosses;
             newBullet.EvntBulletDead += action;
-            GameObject NewBullet = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[idBullet].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-            newBullet.InitBullet(NewBullet);
+            GameObject bulletGO = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[idBullet].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+            newBullet.InitBullet(bulletGO);
 			aList.Add(newBullet);
             uniqueidBulletBosses++;
-            NewBullet = null;
+            bulletGO = null;
       	}
     }
 
@@ -429,10 +429,10 @@ public class BulletRootManager : MonoBehaviour
                         newBullet.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
                         newBullet.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
                         newBullet.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
-                        GameObject NewBullet = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
-                        newBullet.InitBullet(NewBullet);
+                        GameObject bulletGO = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
+                        newBullet.InitBullet(bulletGO);
                         bulletObjEnemyList.Add(newBullet);
-                        NewBullet = null;
+                        bulletGO = null;
                     }
                 }
             }
@@ -562,10 +562,10 @@ public class BulletRootManager : MonoBehaviour
                         newBullet.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
                         newBullet.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
                         newBullet.healthBullet = bulletsDefinitions.bulletDefinitionsList[j].healthBullet;
-                        GameObject NewBullet = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
-                        newBullet.InitBullet(NewBullet);
+                        GameObject bulletGO = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + item.Key), bulletRootContainer.transform.position, Quaternion.identity);
+                        newBullet.InitBullet(bulletGO);
                         bulletObjEnemyList.Add(newBullet);
-                        NewBullet = null;
+                        bulletGO = null;
                     }
                 }
             }
@@ -582,8 +582,8 @@ public class BulletRootManager : MonoBehaviour
                     BulletObject newBullet = new BulletObject();
                     newBullet.uniqueID = uniqueID; 
                     newBullet.EvntBulletDead += BulletDead;
-                    GameObject NewBullet = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-                    newBullet.InitBullet(NewBullet);
+                    GameObject bulletGO = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+                    newBullet.InitBullet(bulletGO);
                     bulletObjList.Add(newBullet);
                     GameObject NewBulletSprite = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/BulletSpritePlayer"), bulletRootContainer.transform.position, Quaternion.identity);
                     bulletSpritesPlayerList.Add(NewBulletSprite.transform);
@@ -616,8 +616,8 @@ public class BulletRootManager : MonoBehaviour
                     newBullet.spreadFactor = bulletsDefinitions.bulletDefinitionsList[j].spreadFactor;
                     newBullet.BulletType = bulletsDefinitions.bulletDefinitionsList[j].bulletType;
                     newBullet.uniqueID = uniqueID;
-                    GameObject NewBullet = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
-                    newBullet.InitBullet(NewBullet);
+                    GameObject bulletGO = (GameObject)Instantiate(Resources.Load("Prefabs/Bullets/" + bulletsDefinitions.bulletDefinitionsList[j].prefabName), bulletRootContainer.transform.position, Quaternion.identity);
+                    newBullet.InitBullet(bulletGO);
                     missileObjList.Add(newBullet);
                     uniqueID++;
                 }
@@ -628,9 +628,9 @@ public class BulletRootManager : MonoBehaviour
             // bulletcases from player
             for (int i = 0; i < 45; i++) { // for the machineGun
                 BulletCase newBulletCase = new BulletCase();
-                GameObject NewBulletCase = (GameObject)Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
-                NewBulletCase.transform.parent = bulletRootContainer.transform;
-                newBulletCase.Start(NewBulletCase.transform);
+                GameObject bulletCaseGO = (GameObject)Instantiate(bulletCasePrefab, bulletRootContainer.transform.position, Quaternion.identity);
+                bulletCaseGO.transform.parent = bulletRootContainer.transform;
+                newBulletCase.Start(bulletCaseGO.transform);
                 bulletCaseList.Add(newBulletCase);
             }
 
@@ -1270,15 +1270,15 @@ public class BulletRootManager : MonoBehaviour
         if (!gameInPause) {
             #region missile
             if (missileActive) {
-                BetterList<BaseEnemy> _list = waveManager.ReturnEnemiesSortedAlive();
-                BetterList<BaseEnemy> _listG = groundEnemyManager.ReturnEnemiesSortedAlive();
+                BetterList<BaseEnemy> enemiesList = waveManager.ReturnEnemiesSortedAlive();
+                BetterList<BaseEnemy> groundEnemiesList = groundEnemyManager.ReturnEnemiesSortedAlive();
                 for (int j = 0, aj = missileObjList.size; j < aj; j++) {
                     if (missileObjList[j].GetBulletAlive()) {
-                        missileObjList[j].UpdateBulletMissile(ref _list, ref _listG);
+                        missileObjList[j].UpdateBulletMissile(ref enemiesList, ref groundEnemiesList);
                     }
                 }
-                CheckForCollisionEnemies(missileObjList, ref _list);
-                CheckForCollisionEnemyGround(missileObjList, ref _listG);
+                CheckForCollisionEnemies(missileObjList, ref enemiesList);
+                CheckForCollisionEnemyGround(missileObjList, ref groundEnemiesList);
             }
             #endregion
 
@@ -1287,10 +1287,10 @@ public class BulletRootManager : MonoBehaviour
                 for (int i = 0; i < bulletsAliveList.size; i++) {
                     bulletsAliveList[i].UpdateBullet();
                 }
-                BetterList<BaseEnemy> _list = waveManager.ReturnEnemiesSortedAlive();
-                BetterList<BaseEnemy> _listG = groundEnemyManager.ReturnEnemiesSortedAlive();
-                CheckForCollisionEnemies(bulletsAliveList,ref _list);
-                CheckForCollisionEnemies(bulletsAliveList,ref _listG);
+                BetterList<BaseEnemy> enemiesList = waveManager.ReturnEnemiesSortedAlive();
+                BetterList<BaseEnemy> groundEnemiesList = groundEnemyManager.ReturnEnemiesSortedAlive();
+                CheckForCollisionEnemies(bulletsAliveList,ref enemiesList);
+                CheckForCollisionEnemies(bulletsAliveList,ref groundEnemiesList);
             }
             // bombs and ships bullets alive
             if (bombsAndShipsAliveList.size >= 1) {
@@ -1400,10 +1400,10 @@ public class BulletRootManager : MonoBehaviour
         }
     }
     private bool CheckEnemy(BaseEnemy aEnemy, BulletObject aBullet) {
-        _BulletImpactType t = _BulletImpactType.None;
+        _BulletImpactType impactType = _BulletImpactType.None;
 
-        t = (_BulletImpactType)aEnemy.CheckBulletCollision(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
-        switch (t) {
+        impactType = (_BulletImpactType)aEnemy.CheckBulletCollision(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
+        switch (impactType) {
 
             case _BulletImpactType.None:
             break;
@@ -1417,17 +1417,17 @@ public class BulletRootManager : MonoBehaviour
                 aBullet.BulletDeadDelayedShort(aBullet.ReturnBulletPosition());
             break;
         }
-        if (t != _BulletImpactType.None) {
+        if (impactType != _BulletImpactType.None) {
             return true;
         } 
 
         return false;
     }
     private bool CheckEnemyGround(BaseEnemy aEnemy, BulletObject aBullet) {
-        _BulletImpactType t = _BulletImpactType.None;
+        _BulletImpactType impactType = _BulletImpactType.None;
 
-        t = (_BulletImpactType)aEnemy.CheckBulletCollisionNohitBox(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
-        switch (t) {
+        impactType = (_BulletImpactType)aEnemy.CheckBulletCollisionNohitBox(aBullet.ReturnBulletPosition(), aBullet.damagePerHit, aBullet.BulletType);
+        switch (impactType) {
 
             case _BulletImpactType.None:
             break;
@@ -1441,7 +1441,7 @@ public class BulletRootManager : MonoBehaviour
                 aBullet.BulletDeadDelayedShort(aBullet.ReturnBulletPosition());
             break;
         }
-        if (t != _BulletImpactType.None) {
+        if (impactType != _BulletImpactType.None) {
             return true;
         } 
 
@@ -1523,9 +1523,9 @@ public class BulletRootManager : MonoBehaviour
         bulletPos.x = bulletPos.x - (thePlayer.GetPlayerPosition().y - bulletPos.y);
         objPosition.y = 0;    bulletPos.y = 0;
         Vector3 diff = bulletPos - objPosition;
-        float squarePlusr = radius * radius;
+        float sqrRadius = radius * radius;
         // factor to detect
-        if (diff.sqrMagnitude < squarePlusr) {
+        if (diff.sqrMagnitude < sqrRadius) {
             return true;
         }
         return false;
@@ -1544,12 +1544,12 @@ public class BulletRootManager : MonoBehaviour
 
     private bool CheckCollisionDistanceBosses(Vector3 bulletPos, Vector3 objPosition, float radius) {
         Vector3 diff;
-        float squarePlusr = radius * radius;
+        float sqrRadius = radius * radius;
         bulletPos.y = 0; // just in case
         objPosition.y = 0; // just in case
         diff = bulletPos - objPosition;
         // factor to detect
-        if (diff.sqrMagnitude < squarePlusr) {
+        if (diff.sqrMagnitude < sqrRadius) {
             return true;
         }
         return false;

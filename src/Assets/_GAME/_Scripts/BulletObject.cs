@@ -340,9 +340,9 @@ public class BulletObject {
 					
 					bulletTransform.position += direction*speed*Time.deltaTime;
 					
-					Vector3 bulletpositionReal = the3DCamera.WorldToViewportPoint (bulletTransform.position);
+					Vector3 viewportPosition = the3DCamera.WorldToViewportPoint (bulletTransform.position);
 					
-					if (bulletpositionReal.y >= 1.1f) {
+					if (viewportPosition.y >= 1.1f) {
 						RemoveBulletAfterTimer ();
 					}
 	
@@ -400,18 +400,18 @@ public class BulletObject {
 					bulletTransform.position += bulletTransform.forward*speed*Time.deltaTime;
 				}
 				
-				Vector3 bulletpositionReal = the3DCamera.WorldToViewportPoint (bulletTransform.position);
+				Vector3 viewportPosition = the3DCamera.WorldToViewportPoint (bulletTransform.position);
 				
-				if (bulletpositionReal.y >= 0.99f) {
+				if (viewportPosition.y >= 0.99f) {
 					RemoveBulletAfterTimer ();
 				}
-				else if (bulletpositionReal.x > 1.15f) {
+				else if (viewportPosition.x > 1.15f) {
 					RemoveBulletAfterTimer ();
 				}
-				else if (bulletpositionReal.x < -0.15f) {
+				else if (viewportPosition.x < -0.15f) {
 					RemoveBulletAfterTimer ();
 				}
-				else if (bulletpositionReal.y < 0.01f) {
+				else if (viewportPosition.y < 0.01f) {
 					RemoveBulletAfterTimer ();
 				}
 				
@@ -461,20 +461,20 @@ public class BulletObject {
 					if (enemiesList != null) {
 						for (int i = 0; i < enemiesList.size; i++) {
 							
-							EnemiesInGroup tempScript = 
+							EnemiesInGroup enemyGroup = 
 							enemiesList[i] as EnemiesInGroup;
 							
-							if (tempScript != null) {
+							if (enemyGroup != null) {
 								
-								for (int j = 0; j < tempScript.childEnemies.size; j++) {
+								for (int j = 0; j < enemyGroup.childEnemies.size; j++) {
 									
-									if (tempScript.childEnemies[j].GetAlive ()) {
+									if (enemyGroup.childEnemies[j].GetAlive ()) {
 										
-										float distance = (bulletTransform.position - tempScript.childEnemies[j].GetEnemyPosition ()).sqrMagnitude;
+										float distance = (bulletTransform.position - enemyGroup.childEnemies[j].GetEnemyPosition ()).sqrMagnitude;
 										
 										if (distance < oldDistance) {
 											oldDistance = distance;
-											closestEnemyTrackedByMissileGO = tempScript.childEnemies[j].GetComponent<MonoBehaviour> ();
+											closestEnemyTrackedByMissileGO = enemyGroup.childEnemies[j].GetComponent<MonoBehaviour> ();
 											foundEnemyGO = true;
 											
 										}
@@ -566,18 +566,18 @@ public class BulletObject {
 					lifeTime -= Time.deltaTime;
 				}
 				
-				Vector3 bulletpositionReal = the3DCamera.WorldToViewportPoint (bulletTransform.position);
+				Vector3 viewportPosition = the3DCamera.WorldToViewportPoint (bulletTransform.position);
 				
-				if (bulletpositionReal.y >= 0.99f) {
+				if (viewportPosition.y >= 0.99f) {
 					RemoveBulletAfterTimer ();
 				}
-				else if (bulletpositionReal.x > 1.15f) {
+				else if (viewportPosition.x > 1.15f) {
 					RemoveBulletAfterTimer ();
 				}
-				else if (bulletpositionReal.x < -0.15f) {
+				else if (viewportPosition.x < -0.15f) {
 					RemoveBulletAfterTimer ();
 				}
-				else if (bulletpositionReal.y < 0.01f) {
+				else if (viewportPosition.y < 0.01f) {
 					RemoveBulletAfterTimer ();
 				}
 				
@@ -604,9 +604,9 @@ public class BulletObject {
 			case _BulletTypes._missileEnemy:
 			case _BulletTypes._bombBrainBug:
 				
-				Vector3 bulletpositionReal = the3DCamera.WorldToViewportPoint (bulletTransform.position);
+				Vector3 viewportPosition = the3DCamera.WorldToViewportPoint (bulletTransform.position);
 				
-				if (bulletpositionReal.y < 0.99f && bulletpositionReal.y > 0.01f && bulletpositionReal.x > 0.01f && bulletpositionReal.x < 0.99f) {
+				if (viewportPosition.y < 0.99f && viewportPosition.y > 0.01f && viewportPosition.x > 0.01f && viewportPosition.x < 0.99f) {
 					ExplosionsManager.instance.EnableExplosion(_typeExplosion.ExplosionSpritesNoText, 0.9f, bulletTransform.position, bulletTransform.position, RootGameManager.instance.defaultSpeedForStaticObjects, false);
 					SoundManager.instance.PlaySound(SoundsGame.instance.soundExplosionEnemyBoss);
 				}

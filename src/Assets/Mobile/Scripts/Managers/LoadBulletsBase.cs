@@ -18,23 +18,23 @@ public class LoadBulletsBase
 
 		Hashtable hashTable = (Hashtable)MiniJSON.jsonDecode(bindata.text);
         
-        ArrayList mainLevelArray = (ArrayList)hashTable["BulletProperties"];
-        for (int i = 0; i < mainLevelArray.Count; i++)
+        ArrayList bulletPropertiesArray = (ArrayList)hashTable["BulletProperties"];
+        for (int i = 0; i < bulletPropertiesArray.Count; i++)
         {
-            Hashtable tempHashtable = (Hashtable)mainLevelArray[i];
+            Hashtable bulletProperties = (Hashtable)bulletPropertiesArray[i];
 
-            BulletDefinition datosEnemigos = new BulletDefinition();
+            BulletDefinition bulletDefinition = new BulletDefinition();
             
-            datosEnemigos.bulletType = (_BulletTypes)System.Enum.Parse(typeof(_BulletTypes), tempHashtable["BulletType"].ToString());
-            datosEnemigos.speed = float.Parse(tempHashtable["Speed"].ToString());
-            datosEnemigos.lifetime = float.Parse(tempHashtable["LifeTime"].ToString());
-            datosEnemigos.damage = int.Parse(tempHashtable["Damage"].ToString());
-            datosEnemigos.spreadFactor = float.Parse(tempHashtable["SpreadFactor"].ToString());
-            datosEnemigos.prefabName = tempHashtable["PrefabName"].ToString();
-            datosEnemigos.healthBullet = int.Parse(tempHashtable["BulletHealth"].ToString());
+            bulletDefinition.bulletType = (_BulletTypes)System.Enum.Parse(typeof(_BulletTypes), bulletProperties["BulletType"].ToString());
+            bulletDefinition.speed = float.Parse(bulletProperties["Speed"].ToString());
+            bulletDefinition.lifetime = float.Parse(bulletProperties["LifeTime"].ToString());
+            bulletDefinition.damage = int.Parse(bulletProperties["Damage"].ToString());
+            bulletDefinition.spreadFactor = float.Parse(bulletProperties["SpreadFactor"].ToString());
+            bulletDefinition.prefabName = bulletProperties["PrefabName"].ToString();
+            bulletDefinition.healthBullet = int.Parse(bulletProperties["BulletHealth"].ToString());
             
 
-            bulletDefinitionsList.Add(datosEnemigos);
+            bulletDefinitionsList.Add(bulletDefinition);
         }
         callback(true);		
 	}
