@@ -65,15 +65,15 @@ public class MegaBomb : MonoBehaviour {
                 for (int i = 0; i < 24; i++)
                 {
 
-                    Transform tempT = transform.FindChild("RootExplosions/Explosion" + i);
-                    Transform tempB = tempT.FindChild("planeExplosion");
+                    Transform explosion = transform.FindChild("RootExplosions/Explosion" + i);
+                    Transform explosionPlane = explosion.FindChild("planeExplosion");
 
                     // add to list
 
-                    explosionList.Add(tempB.gameObject);
+                    explosionList.Add(explosionPlane.gameObject);
 
                     // disable temporally
-                    tempB.parent.gameObject.SetActive(false);
+                    explosionPlane.parent.gameObject.SetActive(false);
                 }
 
                 break;
@@ -82,14 +82,14 @@ public class MegaBomb : MonoBehaviour {
                 for (int i = 0; i < 36; i++)
                 {
 
-                    Transform tempT = transform.FindChild("RootExplosions/CFXM_Thunderbolt" + i);
+                    Transform explosion = transform.FindChild("RootExplosions/CFXM_Thunderbolt" + i);
 
                     // add to list
 
-                    explosionList.Add(tempT.gameObject);
+                    explosionList.Add(explosion.gameObject);
 
                     // disable temporally
-                    tempT.particleSystem.Stop(true);
+                    explosion.particleSystem.Stop(true);
                 }
 
                 break;
@@ -154,9 +154,9 @@ public class MegaBomb : MonoBehaviour {
         // update the orientation from the bomb 
         // fix the Z so it would be often the ships
 
-        Vector3 tempPos = the3DCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
+        Vector3 screenCenter = the3DCamera.ScreenToWorldPoint(new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f));
 
-        tr.position = new Vector3(tr.position.x, tr.position.y, tempPos.z);
+        tr.position = new Vector3(tr.position.x, tr.position.y, screenCenter.z);
 
 
         shipsTween.transform.localPosition = initShipFromTweenPosition;

@@ -267,23 +267,23 @@ public class PlayerManager : MonoBehaviour {
 		}
 	}
 	public void Shoot(){
-		float tweakerShot = 2.5f;
+		float bulletSpeed = 2.5f;
 		if(!rb.isKinematic){
 			if(rb.velocity.x > 1.5f){
-				tweakerShot = 2.5f;
+				bulletSpeed = 2.5f;
 			}else{
-				tweakerShot = 2f;
+				bulletSpeed = 2f;
 			}
 		}else{
-			tweakerShot = 2f;
+			bulletSpeed = 2f;
 		}
 		if(typeOfWeapon == _BulletTypes._machineGun){
-			if(bulletManager.StartShoot(TurretGun.position, TurretGun, tweakerShot, currentWeaponPower, typeOfWeapon)){
+			if(bulletManager.StartShoot(TurretGun.position, TurretGun, bulletSpeed, currentWeaponPower, typeOfWeapon)){
 				ActivateMuzzleFlash();
 				SoundManager.instance.PlaySound(SoundsGame.instance.soundPlayerFire);
 			}
 		}else if(typeOfWeapon == _BulletTypes._3wayPlayer || typeOfWeapon == _BulletTypes._3wayPlayer1){
-			if(bulletManager.StartShoot(TurretGun.position, TurretGun, tweakerShot, currentSecondaryWeaponPower, typeOfWeapon)){
+			if(bulletManager.StartShoot(TurretGun.position, TurretGun, bulletSpeed, currentSecondaryWeaponPower, typeOfWeapon)){
 				ActivateMuzzleFlash();
 				SoundManager.instance.PlaySound(SoundsGame.instance.soundPlayerFire3Way);
 			}
