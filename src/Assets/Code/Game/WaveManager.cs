@@ -177,25 +177,25 @@ public class WaveManager : MonoBehaviour {
                 }
             }
         }
-        Vector3 tempPos = new Vector3(-3000, -30000, -4500);
+        Vector3 outsideScreenPos = new Vector3(-3000, -30000, -4500);
         int id = 0;
         // here we instantiate all the enemies we need to play that wave
-        foreach(KeyValuePair<string,int> eneMy in enemyNames)
+        foreach(KeyValuePair<string,int> enemyPrefab in enemyNames)
         {
-            if (eneMy.Key != "None")
+            if (enemyPrefab.Key != "None")
             {
-                int totalEnemies = eneMy.Value;
+                int totalEnemies = enemyPrefab.Value;
                 for (int ii = 0; ii < totalEnemies; ii++)
                 {
-                    GameObject temp = (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + eneMy.Key), tempPos, Quaternion.identity);
-                    temp.transform.parent = enemyGroupObj.transform;
-                    temp.GetComponent<BaseEnemy>().AssignPath(pathList[0].PathWaypoints, -1);
-                    temp.GetComponent<BaseEnemy>().setDelegateEnemyDead(DecreaseEnemiesAlive);
-                    temp.GetComponent<BaseEnemy>().SetUniqueID(id);
-                    temp.name = eneMy.Key;
-                    if(enemyTotalIDs.ContainsKey(temp.name))
-                    temp.GetComponent<BaseEnemy>().SetEnemyID(enemyTotalIDs[temp.name]);
-                    theEnemiesPool.Add(temp.GetComponent<BaseEnemy>());
+                    GameObject enemyObj = (GameObject)Instantiate(Resources.Load("Prefabs/Enemies/" + enemyPrefab.Key), outsideScreenPos, Quaternion.identity);
+                    enemyObj.transform.parent = enemyGroupObj.transform;
+                    enemyObj.GetComponent<BaseEnemy>().AssignPath(pathList[0].PathWaypoints, -1);
+                    enemyObj.GetComponent<BaseEnemy>().setDelegateEnemyDead(DecreaseEnemiesAlive);
+                    enemyObj.GetComponent<BaseEnemy>().SetUniqueID(id);
+                    enemyObj.name = enemyPrefab.Key;
+                    if(enemyTotalIDs.ContainsKey(enemyObj.name))
+                    enemyObj.GetComponent<BaseEnemy>().SetEnemyID(enemyTotalIDs[enemyObj.name]);
+                    theEnemiesPool.Add(enemyObj.GetComponent<BaseEnemy>());
                     id++;
                 }
             }
@@ -387,12 +387,12 @@ public class WaveManager : MonoBehaviour {
         {
             // we already know how many enemies we have in the wave!
             wavesObj.waveDataList[0].enemyDead += wavesObj.waveDataList[0].listOfEnemiesPerPrefab[i];
-            int doLoop = wavesObj.waveDataList[0].listOfEnemiesPerPrefab[i];
+            int enemiesToSpawn = wavesObj.waveDataList[0].listOfEnemiesPerPrefab[i];
             // we loop through the pool to get from there the enemies we need
             for (int iii = 0; iii < totalEnemiesInPool; iii++)
             {
                 // we do the loop while we still have enemies to spawn
-                if ( theEnemiesPool[iii].GetEnemyID() == wavesObj.waveDataList[0].enemyIDs[i] && theEnemiesPool[iii].GetEnemyAlive() == false && doLoop > 0
+                if ( theEnemiesPool[iii].GetEnemyID() == wavesObj.waveDataList[0].enemyIDs[i] && theEnemiesPool[iii].GetEnemyAlive() == false && enemiesToSpawn > 0
                     && theEnemiesPool[iii].GetEnemyReadyToSpawn() == false)
                 {
                     theEnemiesPool[iii].setDelegateEnemyDead(null);
@@ -404,7 +404,7 @@ public class WaveManager : MonoBehaviour {
                     }
                     theEnemiesPool[iii].SetEnemyReadyToSpawn(true);
 					theEnemiesPool[iii].SetWaveID(iii);
-                    doLoop--;
+                    enemiesToSpawn--;
                     _totalBosses++;
                     waveBossLaunched = true;
                     // this basically cleares the time between spawns
@@ -689,7 +689,7 @@ public class WaveManager : MonoBehaviour {
                 for (int i = 0; i < wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab.size; i++)
                 {
                     wavesObj.waveDataList[currentActiveWaveID].enemyDead += wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
-                    int doLoop = wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
+                    int enemiesToSpawn = wavesObj.waveDataList[currentActiveWaveID].listOfEnemiesPerPrefab[i];
 
                     // we also count the path size so we can spawn a wave on several sub paths
                     int pathArraySize = 0;
@@ -698,7 +698,7 @@ public class WaveManager : MonoBehaviour {
                     for (int ii = 0; ii < totalEnemiesInPool; ii++)
                     {
                         if ( theEnemiesPool[ii].GetEnemyID() == wavesObj.waveDataList[currentActiveWaveID].enemyIDs[i] &&
-                            theEnemiesPool[ii].GetEnemyAlive() == false && doLoop > 0 &&
+                            theEnemiesPool[ii].GetEnemyAlive() == false && enemiesToSpawn > 0 &&
                             theEnemiesPool[ii].GetEnemyReadyToSpawn() == false )
                         {
                             if (wavesObj.waveDataList[currentActiveWaveID].PathWaypoints != null)
@@ -718,7 +718,7 @@ public class WaveManager : MonoBehaviour {
 
                             }
                             theEnemiesPool[ii].SetEnemyReadyToSpawn(true);
-                            doLoop--;
+                            enemiesToSpawn--;
                             // according to the delay between enemies this is the way we use the pool and launch the next enemy based on time
                             TimerManager.StartTimer(wavesObj.waveDataList[currentActiveWaveID].delayBetweenEnemies * timer, TimerEnded, ii);
                             ++timer;
@@ -867,8 +867,7 @@ public class WaveManager : MonoBehaviour {
             }
             for (int i = 0; i < aTimerWaves.size; ++i)
             {
-                TimerClass tempTimer = aTimerWaves[i];
-                tempTimer.UpdateTimer();
+                aTimerWaves[i].UpdateTimer();
             }
         }
     }

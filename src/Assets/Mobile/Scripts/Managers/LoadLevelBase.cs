@@ -37,12 +37,12 @@ public class LoadLevelBase
             for (int j = 0; j < levelStartPrefabList.Count; j++)
             {
                 TileSectionData tileSectionDataTemp = new TileSectionData();
-                Hashtable prefabsTurretHastable = (Hashtable)levelStartPrefabList[j];
-                tileSectionDataTemp.prefabTileSectionName = prefabsTurretHastable["PrefabName"].ToString();
-                tileSectionDataTemp.sectionNumber = int.Parse(prefabsTurretHastable["SectionNumber"].ToString());
-                tileSectionDataTemp.nextSection = int.Parse(prefabsTurretHastable["NextSectionNumber"].ToString());
+                Hashtable tileSectionHashtable = (Hashtable)levelStartPrefabList[j];
+                tileSectionDataTemp.prefabTileSectionName = tileSectionHashtable["PrefabName"].ToString();
+                tileSectionDataTemp.sectionNumber = int.Parse(tileSectionHashtable["SectionNumber"].ToString());
+                tileSectionDataTemp.nextSection = int.Parse(tileSectionHashtable["NextSectionNumber"].ToString());
                 
-                string[] notAllowedPrefabs = prefabsTurretHastable["NotAllowedSectionNumber"].ToString().Split(',');
+                string[] notAllowedPrefabs = tileSectionHashtable["NotAllowedSectionNumber"].ToString().Split(',');
                 for (int k = 0; k < notAllowedPrefabs.Length; k++)
                 {
                     tileSectionDataTemp.notAllowedSection.Add(int.Parse(notAllowedPrefabs[k]));
@@ -55,12 +55,12 @@ public class LoadLevelBase
             for (int j = 0; j < levelPrefabList.Count; j++)
             {
                 TileSectionData tileSectionDataTemp = new TileSectionData();
-                Hashtable prefabsTurretHastable = (Hashtable)levelPrefabList[j];
-                tileSectionDataTemp.prefabTileSectionName = prefabsTurretHastable["PrefabName"].ToString();
-                tileSectionDataTemp.sectionNumber = int.Parse(prefabsTurretHastable["SectionNumber"].ToString());
-                tileSectionDataTemp.nextSection = int.Parse(prefabsTurretHastable["NextSectionNumber"].ToString());
+                Hashtable tileSectionHashtable = (Hashtable)levelPrefabList[j];
+                tileSectionDataTemp.prefabTileSectionName = tileSectionHashtable["PrefabName"].ToString();
+                tileSectionDataTemp.sectionNumber = int.Parse(tileSectionHashtable["SectionNumber"].ToString());
+                tileSectionDataTemp.nextSection = int.Parse(tileSectionHashtable["NextSectionNumber"].ToString());
                 
-                string[] notAllowedPrefabs = prefabsTurretHastable["NotAllowedSectionNumber"].ToString().Split(',');
+                string[] notAllowedPrefabs = tileSectionHashtable["NotAllowedSectionNumber"].ToString().Split(',');
                 for (int k = 0; k < notAllowedPrefabs.Length; k++)
                 {
                     tileSectionDataTemp.notAllowedSection.Add(int.Parse(notAllowedPrefabs[k]));

@@ -43,16 +43,16 @@ public class LoadWavesBase
             ArrayList wavePrefabNames = (ArrayList)tempHashtable["PrefabEnemiesNames"];
             for (int j = 0; j < wavePrefabNames.Count; j++)
             {
-                Hashtable prefabsGroundHastable = (Hashtable)wavePrefabNames[j];
+                Hashtable prefabHashtable = (Hashtable)wavePrefabNames[j];
 
-                datosEnemigos.prefabEnemiesNames.Add(prefabsGroundHastable["PrefabName"].ToString());
+                datosEnemigos.prefabEnemiesNames.Add(prefabHashtable["PrefabName"].ToString());
                 
                 datosEnemigos.enemyIDs.Add(0);
-                if (prefabsGroundHastable.ContainsKey("PathWaypoints"))
+                if (prefabHashtable.ContainsKey("PathWaypoints"))
                 {
-                    if (prefabsGroundHastable["PathWaypoints"].ToString() != "0" && datosEnemigos.PathWaypoints != null)
+                    if (prefabHashtable["PathWaypoints"].ToString() != "0" && datosEnemigos.PathWaypoints != null)
                     {
-                        GameObject pathObject = GameObject.Find(prefabsGroundHastable["PathWaypoints"].ToString());
+                        GameObject pathObject = GameObject.Find(prefabHashtable["PathWaypoints"].ToString());
                         if (pathObject != null)
                         {
                             datosEnemigos.PathWaypoints.Add(pathObject.GetComponent<WaypointsManager>());
@@ -73,11 +73,11 @@ public class LoadWavesBase
                 }
             }
 
-            ArrayList waveGroundPrefabNames = (ArrayList)tempHashtable["ListEnemiesPrefab"];
-            for (int j = 0; j < waveGroundPrefabNames.Count; j++)
+            ArrayList enemiesPerPrefab = (ArrayList)tempHashtable["ListEnemiesPrefab"];
+            for (int j = 0; j < enemiesPerPrefab.Count; j++)
             {
-                Hashtable prefabsGroundHastable = (Hashtable)waveGroundPrefabNames[j];
-                datosEnemigos.listOfEnemiesPerPrefab.Add(int.Parse(prefabsGroundHastable["TotalEnemies"].ToString()));
+                Hashtable prefabHashtable = (Hashtable)enemiesPerPrefab[j];
+                datosEnemigos.listOfEnemiesPerPrefab.Add(int.Parse(prefabHashtable["TotalEnemies"].ToString()));
             }
             
             waveDataList.Add(datosEnemigos);
