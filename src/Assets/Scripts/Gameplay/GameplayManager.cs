@@ -564,9 +564,9 @@ public class GameplayManager : MonoBehaviour
 				bulletManager.RestartBullets ();
 				levelManager.SetLevelActive ();
 				RootGameManager.instance.gameinPause = false;	
-				int workAround = currentLevelNumber + 1;
+				int oneBasedLevelNumber = currentLevelNumber + 1;
         Dictionary<string,string> parameters = new Dictionary<string,string>();
-        parameters.Add("RestartGame", workAround.ToString());/*don't use TimedEvents in analytics*/
+        parameters.Add("RestartGame", oneBasedLevelNumber.ToString());/*don't use TimedEvents in analytics*/
         FlurryAndroid.logEvent("RestartGameInLevel", parameters);
 		
 				RootGameManager.instance.SavePreferencesValues ();
@@ -804,9 +804,9 @@ public class GameplayManager : MonoBehaviour
 		void EnableArea ()
 		{
         FlurryAndroid.logEvent("PlayingTime_Android",true);
-        int workAround = currentLevelNumber + 1;
+        int oneBasedLevelNumber = currentLevelNumber + 1;
         Dictionary<string,string> parameters = new Dictionary<string,string>();
-        parameters.Add("LevelToPlayInGame", workAround.ToString());/*don't use TimedEvents in analytics*/
+        parameters.Add("LevelToPlayInGame", oneBasedLevelNumber.ToString());/*don't use TimedEvents in analytics*/
         FlurryAndroid.logEvent("LevelToPlayWithinGame", parameters);
 				skipDialogs = false;
 				isStartingLevel = true;

@@ -444,7 +444,7 @@ public class GroundEnemyManager : MonoBehaviour
 		{
 			if (theGroundObjectsPool[i].GetComponent<EnemyWorm>() != null)
 			{
-				List<WaypointsManager> auxWMList = new List <WaypointsManager>();
+				List<WaypointsManager> tilePaths = new List <WaypointsManager>();
 
 				BetterList<GameObject> listHoles = new BetterList<GameObject>();
 
@@ -452,7 +452,7 @@ public class GroundEnemyManager : MonoBehaviour
 				{
 					if (groundPaths[indx].GetComponent<WaypointsManager>().tileID == currentTileID)
 					{
-						auxWMList.Add(groundPaths[indx].GetComponent<WaypointsManager>());
+						tilePaths.Add(groundPaths[indx].GetComponent<WaypointsManager>());
 					}
 				}
 
@@ -469,7 +469,7 @@ public class GroundEnemyManager : MonoBehaviour
 				theGroundObjectsPool[i].GetComponent<EnemyWorm>().AssignPath(WM, 9998);
 				theGroundObjectsPool[i].GetComponent<EnemyWorm>().SetInitialPosition(WM.GetWaypointByID(0).position);
 				theGroundObjectsPool[i].GetComponent<EnemyWorm>().SetInitialRotation(WM.GetWaypointByID(0).rotation);
-				theGroundObjectsPool[i].GetComponent<EnemyWorm>().listPaths = auxWMList;
+				theGroundObjectsPool[i].GetComponent<EnemyWorm>().listPaths = tilePaths;
 				theGroundObjectsPool[i].GetComponent<EnemyWorm>().listHoles = listHoles;
 				theGroundObjectsPool[i].GetComponent<EnemyWorm>().SetEnemyPosition();
 
@@ -614,11 +614,11 @@ public class GroundEnemyManager : MonoBehaviour
 	}
 
 
-	private void DestroyEnemy(int _theID)
+	private void DestroyEnemy(int tileID)
 	{
 		for (int i = 0; i < totalEnemiesInPool; i++)
 		{
-			if (theGroundObjectsPool[i].GetTileID() == _theID
+			if (theGroundObjectsPool[i].GetTileID() == tileID
 			    && !theGroundObjectsPool[i].GetIsBoss())
 			{
 				theGroundObjectsPool[i].RemoveDeadEnemy();
@@ -635,14 +635,14 @@ public class GroundEnemyManager : MonoBehaviour
 		}
 	}
 	
-	private void ActivateEnemy(int _theID)
+	private void ActivateEnemy(int tileID)
 	{
-		currentTileID = _theID;
+		currentTileID = tileID;
 		for (int i = 0; i < totalEnemiesInPool; i++)
 		{
 			if (!RootGameManager.instance.NoMoreWaves)
 			{
-				if (theGroundObjectsPool[i].GetTileID() == _theID
+				if (theGroundObjectsPool[i].GetTileID() == tileID
 				    && !theGroundObjectsPool[i].GetIsBoss()
 				    && gos != null
 				    && gos[i] != null)
@@ -659,7 +659,7 @@ public class GroundEnemyManager : MonoBehaviour
 			else
 			{
 				if (theGroundObjectsPool[i] is IGroundBrokenEnemies 
-				    && theGroundObjectsPool[i].GetTileID() == _theID
+				    && theGroundObjectsPool[i].GetTileID() == tileID
 				    && !theGroundObjectsPool[i].GetIsBoss()
 				    && gos != null
 				    && gos[i] != null)
@@ -673,7 +673,7 @@ public class GroundEnemyManager : MonoBehaviour
 				}
 
 				if (theGroundObjectsPool[i] is IGroundFinalTentacles 
-				    && theGroundObjectsPool[i].GetTileID() == _theID
+				    && theGroundObjectsPool[i].GetTileID() == tileID
 				    && !theGroundObjectsPool[i].GetIsBoss()
 				    && gos != null
 				    && gos[i] != null)
@@ -688,7 +688,7 @@ public class GroundEnemyManager : MonoBehaviour
 				}
 
 				if (theGroundObjectsPool[i] is IGroundBrainBug 
-				    && theGroundObjectsPool[i].GetTileID() == _theID
+				    && theGroundObjectsPool[i].GetTileID() == tileID
 				    && !theGroundObjectsPool[i].GetIsBoss()
 				    && gos != null
 				    && gos[i] != null)
@@ -712,8 +712,7 @@ public class GroundEnemyManager : MonoBehaviour
 	{
         for (var i = 0; i < theEnemiesAliveSorted.size; i++)
         {
-            BaseEnemy tmpEnemy = theEnemiesAliveSorted[i];
-            tmpEnemy.UpdateEnemy();
+            theEnemiesAliveSorted[i].UpdateEnemy();
         }
 	}
     
