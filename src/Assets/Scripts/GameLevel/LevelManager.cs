@@ -160,31 +160,31 @@ public class LevelManager : MonoBehaviour
 	void LoadAllPrefabsForCurrentLevel(int levelnum)
 	{
 		LevelData thislevel = levelsGame.levelData[levelnum];
-		Level temporalLevel;
+		Level levelTile;
 
 		//Load All Begining Section Of the Level
 		for(int i = 0; i < thislevel.tileStartLevel.size; i++)
 		{
-			temporalLevel = new Level();
-			temporalLevel.theGo = (GameObject)Instantiate(Resources.Load("Prefabs/LevelTiles/"+thislevel.tileStartLevel[i].prefabTileSectionName), outsideScreenVec, Quaternion.identity);
-			temporalLevel.theId = LEVELSTART;
-			temporalLevel.meshSizeX = thislevel.tileSize;
-			temporalLevel.sectionNumber = thislevel.tileStartLevel[i].sectionNumber;
-			temporalLevel.nextSection = thislevel.tileStartLevel[i].nextSection;
-			temporalLevel.notAllowedSection = thislevel.tileStartLevel[i].notAllowedSection;
-			theLevel.Add(temporalLevel);
+			levelTile = new Level();
+			levelTile.theGo = (GameObject)Instantiate(Resources.Load("Prefabs/LevelTiles/"+thislevel.tileStartLevel[i].prefabTileSectionName), outsideScreenVec, Quaternion.identity);
+			levelTile.theId = LEVELSTART;
+			levelTile.meshSizeX = thislevel.tileSize;
+			levelTile.sectionNumber = thislevel.tileStartLevel[i].sectionNumber;
+			levelTile.nextSection = thislevel.tileStartLevel[i].nextSection;
+			levelTile.notAllowedSection = thislevel.tileStartLevel[i].notAllowedSection;
+			theLevel.Add(levelTile);
 		}
 
 		for(int i = 0; i < thislevel.tileNormalLevel.size; i++)
 		{
-			temporalLevel = new Level();
-			temporalLevel.theGo = (GameObject)Instantiate(Resources.Load("Prefabs/LevelTiles/"+thislevel.tileNormalLevel[i].prefabTileSectionName), outsideScreenVec, Quaternion.identity);
-			temporalLevel.theId = LEVELMIDDLE;
-			temporalLevel.meshSizeX = thislevel.tileSize;
-			temporalLevel.sectionNumber = thislevel.tileNormalLevel[i].sectionNumber;
-			temporalLevel.nextSection = thislevel.tileNormalLevel[i].nextSection;
-			temporalLevel.notAllowedSection = thislevel.tileNormalLevel[i].notAllowedSection;
-			theLevel.Add(temporalLevel);
+			levelTile = new Level();
+			levelTile.theGo = (GameObject)Instantiate(Resources.Load("Prefabs/LevelTiles/"+thislevel.tileNormalLevel[i].prefabTileSectionName), outsideScreenVec, Quaternion.identity);
+			levelTile.theId = LEVELMIDDLE;
+			levelTile.meshSizeX = thislevel.tileSize;
+			levelTile.sectionNumber = thislevel.tileNormalLevel[i].sectionNumber;
+			levelTile.nextSection = thislevel.tileNormalLevel[i].nextSection;
+			levelTile.notAllowedSection = thislevel.tileNormalLevel[i].notAllowedSection;
+			theLevel.Add(levelTile);
 		}
 
 		section1Length = thislevel.tileStartLevel.size;
