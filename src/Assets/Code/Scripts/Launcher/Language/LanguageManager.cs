@@ -98,17 +98,17 @@ public class LanguageManager
 
 		string jsonContents = loadedFile.text;
 
-		var jsonSongsArray = (Hashtable)MiniJSON.jsonDecode(jsonContents);
+		var jsonTable = (Hashtable)MiniJSON.jsonDecode(jsonContents);
 
-		System.Collections.Hashtable outDatas = (System.Collections.Hashtable)jsonSongsArray["TranslatedStrings"];
+		System.Collections.Hashtable translatedStrings = (System.Collections.Hashtable)jsonTable["TranslatedStrings"];
 		
-		foreach (System.Collections.DictionaryEntry theZ in outDatas)
+		foreach (System.Collections.DictionaryEntry entry in translatedStrings)
 		{
-			var cityTable = (System.Collections.Hashtable)theZ.Value;				
+			var stringTable = (System.Collections.Hashtable)entry.Value;				
 			
-			var stringContent = (string)cityTable["StringToRead"];
+			var stringContent = (string)stringTable["StringToRead"];
 			
-			stringMap.Add(theZ.Key.ToString(), stringContent.ToString());
+			stringMap.Add(entry.Key.ToString(), stringContent.ToString());
 		}
 		Resources.UnloadUnusedAssets();
 
