@@ -135,7 +135,7 @@ public class GameUI : MonoBehaviour {
 	private bool _gameDialogsON;
 	private actualDialogEnum actualDialog;
 
-	private int font1 = -1;
+	private int lastUnitsDigit = -1;
     private int totalScorePositionsToCheck = 1;   
     private int numberToDivideScore = 10;
     private Color fontColours = new Color(0.750f, 0.930f, 1f, 1f);
@@ -404,32 +404,32 @@ public class GameUI : MonoBehaviour {
 
     private void SetScoreLabelsRecursive()
     {
-        int newNum1 = (_scoreGame % 10);
-        if (newNum1 != font1)
+        int unitsDigit = (_scoreGame % 10);
+        if (unitsDigit != lastUnitsDigit)
         {
-            font1 = newNum1;
+            lastUnitsDigit = unitsDigit;
         }
-        int num1 = (int)(((_scoreGame - newNum1) / numberToDivideScore) % 10);
+        int digit = ((_scoreGame - unitsDigit) / numberToDivideScore) % 10;
 
         switch (totalScorePositionsToCheck)
         {
             case 1:
-                SetScoreSpriteNumber(num1, score2);
+                SetScoreSpriteNumber(digit, score2);
                 break;
             case 2:
-                SetScoreSpriteNumber(num1, score3);
+                SetScoreSpriteNumber(digit, score3);
                 break;
             case 3:
-                SetScoreSpriteNumber(num1, score4);
+                SetScoreSpriteNumber(digit, score4);
                 break;
             case 4:
-                SetScoreSpriteNumber(num1, score5);
+                SetScoreSpriteNumber(digit, score5);
                 break;
             case 5:
-                SetScoreSpriteNumber(num1, score6);
+                SetScoreSpriteNumber(digit, score6);
                 break;
             case 6:
-                SetScoreSpriteNumber(num1, score7);
+                SetScoreSpriteNumber(digit, score7);
                 break;
             default:
                 break;
