@@ -83,7 +83,7 @@ public class BonusItemsManager : MonoBehaviour {
         spawnPosition = (Vector3)data.dataCallback[0];
         totalPowerupsWithinLevel--;
         int numberRandom = 0;
-        int numberRandomTemp = 0;
+        int numberAccepted = 0;
 
         if (totalPowerupsWithinLevel == 0)
         {
@@ -121,18 +121,18 @@ public class BonusItemsManager : MonoBehaviour {
                 if (numberRandom == 9 && !extraLifeAppeared)
                 {
                     extraLifeAppeared = true;
-                    numberRandomTemp = 1;
+                    numberAccepted = 1;
                 }
                 else if (numberRandom == 9 && extraLifeAppeared)
                 {
-                    numberRandomTemp = 0;
+                    numberAccepted = 0;
                 }
                 else
                 {
-                    numberRandomTemp = 1;
+                    numberAccepted = 1;
                 }
 
-            } while (numberRandomTemp == 0);
+            } while (numberAccepted == 0);
             switch (numberRandom)
             {
                 case 1:

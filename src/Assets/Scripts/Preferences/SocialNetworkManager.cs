@@ -112,9 +112,7 @@ public class SocialNetworkManager : MonoBehaviour
     /// </summary>
 	public bool CheckTwitterIsLogged()
 	{
-		bool isLogged = TwitterAndroid.isLoggedIn();
-		
-		return(isLogged);
+		return TwitterAndroid.isLoggedIn();
 	}
 	
 	/// <summary>
@@ -301,9 +299,7 @@ public class SocialNetworkManager : MonoBehaviour
     /// </summary>
 	public bool CheckFacebookIsLogged()
 	{
-		bool isLogged = FacebookAndroid.isSessionValid();
-		
-		return(isLogged);
+		return FacebookAndroid.isSessionValid();
 	}
 	
 	/// <summary>

@@ -473,8 +473,7 @@ public class AchievementsAndLeaderBoardsManager : MonoBehaviour
     {
         if (isLogged)
         {
-            long myScore = theScore;
-            PlayGameServices.submitScore("LEADERBOARD_ID_PLACEHOLDER", myScore);
+            PlayGameServices.submitScore("LEADERBOARD_ID_PLACEHOLDER", theScore);
         }
     }
 
