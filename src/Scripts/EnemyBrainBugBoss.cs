@@ -330,7 +330,7 @@ public class EnemyBrainBugBoss : BaseEnemy
         if ((int)callback.dataCallback[0] == 0)
         {
             EnemyDestroyed();
-            TimerManager.StartTimer(dieAnimation.length * 5f, new TimerClass.EvntTimerCompleted(EnemyIsDead));
+            TimerManager.StartTimer(dieAnimation.length * 5f, EnemyIsDead);
             ChangeAnimationToDeath();
         }
     }
@@ -355,8 +355,8 @@ public class EnemyBrainBugBoss : BaseEnemy
         shieldGO.SetActive(false);
         primaryShoot.DisableShoot();
         readyToShoot = false;
-        TimerManager.StopTimer(new TimerClass.EvntTimerCompleted(ChangeAIFromReceiveHitsToLaunchEnemies));
-        TimerManager.StopTimer(new TimerClass.EvntTimerCompleted(ChangeAIFromLaunchEnemiesToReceiveHits));
+        TimerManager.StopTimer(ChangeAIFromReceiveHitsToLaunchEnemies);
+        TimerManager.StopTimer(ChangeAIFromLaunchEnemiesToReceiveHits);
         DelegateSendScoreEnemyDead();
         if (!megaBombWasUsed)
         {
@@ -630,7 +630,7 @@ public class EnemyBrainBugBoss : BaseEnemy
             _brainBugAI = AIBRAINBUG.RemoveShield;
             shieldGO.GetComponent<AnimationFrames>().ResetAnimationWithoutCameraLook();
             shieldGO.SetActive(false);
-            TimerManager.StartTimer(timeToChangeAIToStopFiring, new TimerClass.EvntTimerCompleted(ChangeAIFromReceiveHitsToLaunchEnemies));
+            TimerManager.StartTimer(timeToChangeAIToStopFiring, ChangeAIFromReceiveHitsToLaunchEnemies);
         }
     }
 
@@ -640,7 +640,7 @@ public class EnemyBrainBugBoss : BaseEnemy
         {
             _brainBugAI = AIBRAINBUG.LaunchEnemies;
             shieldGO.SetActive(true);
-            TimerManager.StartTimer(timeToChangeAIState, new TimerClass.EvntTimerCompleted(ChangeAIFromLaunchEnemiesToReceiveHits));
+            TimerManager.StartTimer(timeToChangeAIState, ChangeAIFromLaunchEnemiesToReceiveHits);
             SoundManager.instance.PlaySound(soundEvilLaugh);
         }
     }
@@ -649,11 +649,11 @@ public class EnemyBrainBugBoss : BaseEnemy
     private void ChangeAIToWalkBackwards()
     {
         shieldGO.SetActive(true);
-        TimerManager.StopTimer(new TimerClass.EvntTimerCompleted(ChangeAIFromReceiveHitsToLaunchEnemies));
-        TimerManager.StopTimer(new TimerClass.EvntTimerCompleted(ChangeAIFromLaunchEnemiesToReceiveHits));
+        TimerManager.StopTimer(ChangeAIFromReceiveHitsToLaunchEnemies);
+        TimerManager.StopTimer(ChangeAIFromLaunchEnemiesToReceiveHits);
         for (int i = 0; i < primaryShoot.shotsPerRound; i++)
         {
-            TimerManager.StopTimer(new TimerClass.EvntTimerCompleted(ShootChildrenCallback));
+            TimerManager.StopTimer(ShootChildrenCallback);
         }
         tr.parent = null;
         walkedBackwards = true;
@@ -675,7 +675,7 @@ public class EnemyBrainBugBoss : BaseEnemy
         _brainBugAI = AIBRAINBUG.WalkingBackwards;
 
         turretRotationTween.PlayForward();
-        TimerManager.StartTimer(1f, new TimerClass.EvntTimerCompleted(FinishWalkAndStartShooting));
+        TimerManager.StartTimer(1f, FinishWalkAndStartShooting);
 
     }
 
@@ -690,7 +690,7 @@ public class EnemyBrainBugBoss : BaseEnemy
     {
         secondaryShoot.DisableShoot();
         turretRotationTween.enabled = false;
-        TimerManager.StopTimer(new TimerClass.EvntTimerCompleted(ShootProcess));
+        TimerManager.StopTimer(ShootProcess);
         shieldGO.SetActive(true);
 
         _brainBugAI = AIBRAINBUG.RotateAfterLimbsDestroyed;
@@ -710,7 +710,7 @@ public class EnemyBrainBugBoss : BaseEnemy
         ChangeAnimationToIdle();
         rotationCircleTween.gameObject.SetActive(true);
         RotateEnemiesForNextRound();
-        TimerManager.StartTimer(0.1f, new TimerClass.EvntTimerCompleted(ChangeAIToLaunchEnemiesAgain));
+        TimerManager.StartTimer(0.1f, ChangeAIToLaunchEnemiesAgain);
     }
 
     private void ChangeAIToLaunchEnemiesAgain()
@@ -811,7 +811,7 @@ public class EnemyBrainBugBoss : BaseEnemy
         bulletFiredID = 0;
         for (int i = 0; i < primaryShoot.shotsPerRound; i++)
         {
-            TimerManager.StartTimer(primaryShoot.fireInterval * i, (new TimerClass.EvntTimerCompleted(ShootChildrenCallback)));
+            TimerManager.StartTimer(primaryShoot.fireInterval * i, ShootChildrenCallback);
         }
     }
 
@@ -855,7 +855,7 @@ public class EnemyBrainBugBoss : BaseEnemy
             bulletFiredID++;
             if (bulletFiredID == primaryShoot.shotsPerRound)
             {
-                TimerManager.StartTimer(.5f, new TimerClass.EvntTimerCompleted(RotateEnemiesForNextRound));
+                TimerManager.StartTimer(.5f, RotateEnemiesForNextRound);
             }
         }
     }
@@ -937,7 +937,7 @@ public class EnemyBrainBugBoss : BaseEnemy
     public void ActiveBossFight()
     {
         _brainBugAI = AIBRAINBUG.LaunchEnemies;
-        TimerManager.StartTimer(timeToChangeAIState, new TimerClass.EvntTimerCompleted(ChangeAIFromLaunchEnemiesToReceiveHits));
+        TimerManager.StartTimer(timeToChangeAIState, ChangeAIFromLaunchEnemiesToReceiveHits);
         rotationCircleTween.gameObject.SetActive(true);
         RotateEnemiesForNextRound();
         SoundManager.instance.PlaySound(soundEvilLaugh);
